@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder for an Amazon build.
+/// </summary>
+public class IDCloudWrapperAmazon
+{
+}

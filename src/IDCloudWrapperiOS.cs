@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty placeholder for this platform.
+/// </summary>
+public class IDCloudWrapperiOS
+{
+}

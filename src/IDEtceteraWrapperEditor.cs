@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder for an editor build.
+/// </summary>
+public class IDEtceteraWrapperEditor
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder for a Windows Phone build.
+/// </summary>
+public class IDEtceteraWrapperWP
+{
+}

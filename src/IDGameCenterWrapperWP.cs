@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour of its own; everything comes from the base class.
+/// </summary>
+public class IDGameCenterWrapperWP : IDGameCenterWrapper
+{
+    public IDGameCenterWrapperWP()
+    {
+
+    }
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class IDInAppManagerAndroid_AndGames : IDInAppManager
+{
+    private bool m_bBillingSupported = false;
+
+    protected override string ProviderName
+    {
+        get { return "AndGames"; }
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        if (singleton == this)
+        {
+
+        }
+    }
+
+    protected override void OnDestroy()
+    {
+        if (singleton == this)
+        {
+
+        }
+
+        base.OnDestroy();
+    }
+
+    public override void PurchaseProduct(string strProductID)
+    {
+        if (IsShopReady())
+        {
+
+        }
+    }
+
+    public override bool IsShopReady()
+    {
+        return m_bBillingSupported;
+    }
+
+    public override void RestoreCompletedTransactions(bool bSilent)
+    {
+        if (IsShopReady() && !m_bRestoringTransactions)
+        {
+            base.RestoreCompletedTransactions(bSilent);
+        }
+    }
+
+    public override void RetrieveProductsList()
+    {
+        if (IsShopReady() && !IsRetrievingProductsList)
+        {
+            base.RetrieveProductsList();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using IDUtils;
+
+/// <summary>
+/// Billing manager WP.
+/// </summary>
+public class IDInAppManagerWP : IDInAppManager
+{
+	// Use this for initialization
+	public IDInAppManagerWP()
+	{
+		
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using IDUtils;
+
+/// <summary>
+/// Billing manager iOS.
+/// </summary>
+public class IDInAppManageriOS : IDInAppManager
+{
+	// Use this for initialization
+	public IDInAppManageriOS()
+	{
+		
+	}
+}

@@ -1,0 +1,162 @@
+using UnityEngine;
+
+public class MichaelJacksonScript : MonoBehaviour
+{
+	public enum FacingSides
+	{
+		FRONT,
+		LEFT,
+		RIGHT
+	}
+
+	public Transform _Body;
+
+	public AnimationCurve _BodyBounceY;
+
+	public Transform _LeftFoot;
+
+	public AnimationCurve _LeftPositionX;
+
+	public AnimationCurve _LeftRotationZ;
+
+	public Transform _RightFoot;
+
+	public AnimationCurve _RightPositionX;
+
+	public AnimationCurve _RightRotationZ;
+
+	public Rect _FootRectRight;
+
+	public Rect _FootRectLeft;
+
+	public Rect _FaceRectLeft;
+
+	public Rect _FaceRectRight;
+
+	public Rect _FaceRectFront;
+
+	public Color _BackFootColor = Color.gray;
+
+	public float _LoopTime = 1f;
+
+	public float _FrontFeetOffset;
+
+	private float m_fCurrentTime;
+
+	private MichaelJacksonScript.FacingSides m_EFacing;
+
+	private void Start()
+	{
+		this.FaceFront();
+	}
+
+	private void Update()
+	{
+		// Time is a 0..1 loop phase; _LoopTime must be nonzero.
+		this.m_fCurrentTime += Time.deltaTime / this._LoopTime;
+		if (this.m_fCurrentTime > 1f)
+		{
+			this.m_fCurrentTime -= 1f;
+		}
+		this._Body.localPosition = Vector3.up * this._BodyBounceY.Evaluate(this.m_fCurrentTime);
+		Vector3 localPosition = this._LeftFoot.localPosition;
+		Vector3 localPosition2 = this._RightFoot.localPosition;
+		Vector3 localEulerAngles = this._LeftFoot.localEulerAngles;
+		Vector3 localEulerAngles2 = this._RightFoot.localEulerAngles;
+		// FRONT has no case, so feet keep the pose set by FaceFront.
+		switch (this.m_EFacing)
+		{
+		case MichaelJacksonScript.FacingSides.LEFT:
+			localPosition.x = this._LeftPositionX.Evaluate(this.m_fCurrentTime);
+			localPosition2.x = this._RightPositionX.Evaluate(this.m_fCurrentTime);
+			localEulerAngles.z = this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
+			localEulerAngles2.z = this._RightRotationZ.Evaluate(this.m_fCurrentTime);
+			break;
+		case MichaelJacksonScript.FacingSides.RIGHT:
+			localPosition.x = -this._LeftPositionX.Evaluate(this.m_fCurrentTime);
+			localPosition2.x = -this._RightPositionX.Evaluate(this.m_fCurrentTime);
+			// Right-facing reuses the left curves mirrored in x, half a loop out of phase and
+			// tilted by -45 degrees.
+			localEulerAngles.z = this._LeftRotationZ.Evaluate(this.m_fCurrentTime + 0.5f) - 45f;
+			localEulerAngles2.z = this._RightRotationZ.Evaluate(this.m_fCurrentTime + 0.5f) - 45f;
+			break;
+		}
+		this._LeftFoot.localPosition = localPosition;
+		this._RightFoot.localPosition = localPosition2;
+		this._LeftFoot.localEulerAngles = localEulerAngles;
+		this._RightFoot.localEulerAngles = localEulerAngles2;
+		// Keyboard shortcuts for testing the facing directions.
+		if (Input.GetKeyUp(KeyCode.L))
+		{
+			this.FaceLeft();
+		}
+		if (Input.GetKeyUp(KeyCode.R))
+		{
+			this.FaceRight();
+		}
+		if (Input.GetKeyUp(KeyCode.F))
+		{
+			this.FaceFront();
+		}
+	}
+
+	[ContextMenu("Right")]
+	public void FaceRight()
+	{
+		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		component._UVs = this._FootRectRight;
+		component.GenerateQuad();
+		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		component2._UVs = this._FootRectRight;
+		// The back foot is tinted to read as further away; FaceFront restores white.
+		component2._VertexColor = this._BackFootColor;
+		component2.GenerateQuad();
+		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
+		component3._UVs = this._FaceRectRight;
+		component3.GenerateQuad();
+		this.m_EFacing = MichaelJacksonScript.FacingSides.RIGHT;
+	}
+
+	[ContextMenu("Left")]
+	public void FaceLeft()
+	{
+		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		component._UVs = this._FootRectLeft;
+		component.GenerateQuad();
+		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		component2._UVs = this._FootRectLeft;
+		component2._VertexColor = this._BackFootColor;
+		component2.GenerateQuad();
+		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
+		component3._UVs = this._FaceRectLeft;
+		component3.GenerateQuad();
+		this.m_EFacing = MichaelJacksonScript.FacingSides.LEFT;
+	}
+
+	public void FaceFront()
+	{
+		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		component._UVs = this._FootRectLeft;
+		component.GenerateQuad();
+		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		component2._UVs = this._FootRectRight;
+		component2._VertexColor = Color.white;
+		component2.GenerateQuad();
+		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
+		component3._UVs = this._FaceRectFront;
+		component3.GenerateQuad();
+		// Only x is reset, keeping each foot's y and z; rotation is cleared because the Update
+		// animation does not run for FRONT.
+		this._RightFoot.localPosition = Vector3.right * this._FrontFeetOffset + Vector3.up * this._RightFoot.localPosition.y + Vector3.forward * this._RightFoot.localPosition.z;
+		this._RightFoot.localEulerAngles = Vector3.zero;
+		this._LeftFoot.localPosition = Vector3.left * this._FrontFeetOffset + Vector3.up * this._LeftFoot.localPosition.y + Vector3.forward * this._LeftFoot.localPosition.z;
+		this._LeftFoot.localEulerAngles = Vector3.zero;
+		this.m_EFacing = MichaelJacksonScript.FacingSides.FRONT;
+	}
+}
