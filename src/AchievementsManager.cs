@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public class AchievementsManager : TSingleton<AchievementsManager>
 {
+    // Indexes of m_tAchievementsStatus for the enemy achievements SFA_00..SFA_02.
+    public enum EAchievement { Level1, Level2, Level3 }
+
     /// <summary>
     /// Kill thresholds for the three enemy achievements; progress is count / threshold, e.g. 250
     /// kills is 25% of 1000.

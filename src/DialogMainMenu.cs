@@ -295,7 +295,7 @@ public class DialogMainMenu : TDialog
 	
 	protected void EvQuitConfirmed(TDialog.EButtonType eButtonType)
 	{
-		if(eButtonType == TDialog.EButtonType.OK)
+		if(eButtonType == TDialog.EButtonType.YES)
 		{
 			Application.Quit();
 		}

@@ -225,7 +225,7 @@ public class DialogSongSelector : TDialog
 	}
 	private void EvBtnConfirmPressed(EButtonType eBtnType)
 	{
-		if (eBtnType == EButtonType.LEFT)
+		if (eBtnType == EButtonType.YES)
 		{
 			// The LEFT button confirms deletion; the slot is reset on screen before listeners
 			// remove the stored song.

@@ -87,7 +87,7 @@ public class DialogStageBanner : TDialog
 	}
 	protected void EvQuitConfirmed(EButtonType eButtonType)
 	{
-		if (eButtonType == EButtonType.LEFT)
+		if (eButtonType == EButtonType.YES)
 		{
 			EvQuitStage();
 			if (EventQuitStage != null)

@@ -107,7 +107,7 @@ public class IDCloudWrapperAndroid
                 PlayGameServices.saveSnapshot("CloudData", true, tMessage, "CloudData", GPGSnapshotConflictPolicy.LONGEST_PLAYED_TIME);
             }
             else
-                VALNORIXDebug.Log("[IDCloudWrapperAndroid] CRC is equal. We dont need to save the information");
+                IDebug.log("[IDCloudWrapperAndroid] CRC is equal. We dont need to save the information");
         }
     }
 
@@ -121,7 +121,7 @@ public class IDCloudWrapperAndroid
             m_bIsLoadingData = true;
             try
             {
-                VALNORIXDebug.Log("IDCloudWrapperAndroid -> Load -> Inicio de la carga");
+                IDebug.log("IDCloudWrapperAndroid -> Load -> Inicio de la carga");
                 PlayGameServices.loadSnapshot("CloudData");
             }
             catch (Exception ex)
@@ -257,7 +257,7 @@ public class IDCloudWrapperAndroid
         Dictionary<string, string>.Enumerator kLoop = m_vDataForCloud.GetEnumerator();
 
         while (kLoop.MoveNext())
-            VALNORIXDebug.Log("Key: " + kLoop.Current.Key + " Value: " + kLoop.Current.Value);
+            IDebug.log("Key: " + kLoop.Current.Key + " Value: " + kLoop.Current.Value);
     }
 
     #endregion
@@ -268,7 +268,7 @@ public class IDCloudWrapperAndroid
     //--------------------------------------------------------
     static void EvSendingSnapshotSuccess()
     {
-        VALNORIXDebug.Log("EvSendingSnapshotSuccess");
+        IDebug.log("EvSendingSnapshotSuccess");
         m_bIsSendingData = false;
         // The cloud now holds the sent bytes; their checksum becomes the baseline for the next
         // Save.
@@ -279,7 +279,7 @@ public class IDCloudWrapperAndroid
     //--------------------------------------------------------
     static void EvSendingSnapshotFaild(string strError)
     {
-        VALNORIXDebug.LogWarning("EvSendingSnapshotFaild");
+        IDebug.warn("EvSendingSnapshotFaild");
         // The checksum is kept unchanged, so the next Save with the same data tries again.
         m_bIsSendingData = false;
     }
@@ -287,7 +287,7 @@ public class IDCloudWrapperAndroid
     //--------------------------------------------------------
     static void EvLoadingSnapshotSuccess(GPGSnapshot cSnapshot)
     {
-        VALNORIXDebug.Log("EvLoadingSnapshotSuccess");
+        IDebug.log("EvLoadingSnapshotSuccess");
 
         // Answers arriving after ClearDownloadedCloudData reset the flag are dropped.
         if (m_bIsLoadingData && cSnapshot.hasDataAvailable)
@@ -300,7 +300,7 @@ public class IDCloudWrapperAndroid
             }
             
             m_strDataFromCloud = System.Text.Encoding.Unicode.GetString(cSnapshot.snapshotData);
-            VALNORIXDebug.Log("[IDCloudWrapperAndroid] EvLoadingSnapshotSuccess. Data: " + m_strDataFromCloud);
+            IDebug.log("[IDCloudWrapperAndroid] EvLoadingSnapshotSuccess. Data: " + m_strDataFromCloud);
         }
 
         m_bIsLoadingData = false;
@@ -309,7 +309,7 @@ public class IDCloudWrapperAndroid
     //--------------------------------------------------------
     static void EvLoadingSnapshotFaild(string strError)
     {
-        VALNORIXDebug.Log("EvLoadingSnapshotFaild");
+        IDebug.log("EvLoadingSnapshotFaild");
         m_bIsLoadingData = false;
     }
 

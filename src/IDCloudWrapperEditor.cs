@@ -210,7 +210,7 @@ public class IDCloudWrapperEditor
         Dictionary<string, string>.Enumerator kLoop = m_vDataForCloud.GetEnumerator();
 
         while ( kLoop.MoveNext() )
-            VALNORIXDebug.Log("Key: " + kLoop.Current.Key + " Value: " + kLoop.Current.Value);
+            IDebug.log("Key: " + kLoop.Current.Key + " Value: " + kLoop.Current.Value);
     }
 
     #endregion
@@ -238,7 +238,7 @@ public class IDCloudWrapperEditor
         if (m_bIsLoadingData && !string.IsNullOrEmpty(strJSon))
         {
             m_strDataFromCloud = strJSon;
-            VALNORIXDebug.Log("IDCloudWrapperEditor -> EvLoadingFromCloudSuccess FAILED -> " + m_strDataFromCloud);
+            IDebug.log("IDCloudWrapperEditor -> EvLoadingFromCloudSuccess FAILED -> " + m_strDataFromCloud);
         }
 
         m_bIsLoadingData = false;

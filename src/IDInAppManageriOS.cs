@@ -1,5 +1,4 @@
 using UnityEngine;
-using IDUtils;
 
 /// <summary>
 /// Billing manager iOS.
