@@ -75,6 +75,9 @@ namespace UnityEngine
 		{
 			_Distance = 0f;
 			_Normal = Vector3.zero;
+			Vector3 vScale = transform.lossyScale;
+			if (vScale.x == 0f || vScale.y == 0f || vScale.z == 0f)
+				return false;
 			Vector3 vOrigin = transform.InverseTransformPoint(_Ray.origin) - center;
 			Vector3 vDirection = transform.InverseTransformPoint(_Ray.origin + _Ray.direction) - center - vOrigin;
 			float fNear = float.NegativeInfinity, fFar = float.PositiveInfinity;
