@@ -25,6 +25,16 @@ public static partial class Scenes
 	{
 		Camera coCamera = Build.OrthoCamera("DialogCamera", "MainCamera", 0f);
 
+		// The overlay wakes before FadeScreen, which resets "LoadingStageName".
+		GameObject coOverlay = Build.Obj("FromTitileScreen", null);
+		FromTitileScreen coFromTitle = coOverlay.AddComponent<FromTitileScreen>();
+		coFromTitle.TitleImage = Build.Blank("TitleImage");
+		coFromTitle.TitleBackground = Build.Blank("TitleBackground");
+		coFromTitle._GUITextureImage = Build.Obj("Image", coOverlay.transform).AddComponent<GUITexture>();
+		coFromTitle._GUITextureBgrnd = Build.Obj("Background", coOverlay.transform).AddComponent<GUITexture>();
+		coFromTitle._GUITextureImage.texture = coFromTitle.TitleImage;
+		coFromTitle._GUITextureBgrnd.texture = coFromTitle.TitleBackground;
+
 		// The fade over scene changes; it lives on through loads.
 		Camera coFadeCamera = Build.OrthoCamera("FadeCamera", "Untagged", 10f);
 		coFadeCamera.enabled = false;
@@ -36,15 +46,6 @@ public static partial class Scenes
 		coFadeScreen._FadeInOut = Build.Fade(coFade, false);
 		coFadeScreen._Camera = coFadeCamera;
 		coFadeCamera.transform.parent = coFadeRoot.transform;
-
-		GameObject coOverlay = Build.Obj("FromTitileScreen", null);
-		FromTitileScreen coFromTitle = coOverlay.AddComponent<FromTitileScreen>();
-		coFromTitle.TitleImage = Build.Blank("TitleImage");
-		coFromTitle.TitleBackground = Build.Blank("TitleBackground");
-		coFromTitle._GUITextureImage = Build.Obj("Image", coOverlay.transform).AddComponent<GUITexture>();
-		coFromTitle._GUITextureBgrnd = Build.Obj("Background", coOverlay.transform).AddComponent<GUITexture>();
-		coFromTitle._GUITextureImage.texture = coFromTitle.TitleImage;
-		coFromTitle._GUITextureBgrnd.texture = coFromTitle.TitleBackground;
 
 		// Dialogs, nearer to the camera the later they open.
 		DialogMainMenu coMenu = Build.Dialog<DialogMainMenu>("DialogMainMenu", 0f, 16f, 10f, "ButtonStage1", "ButtonStage2", "BtnExit", "BtnCredits", "BtnRestore", "BtnLogin", "BtnMoreGames", "BtnIDLogo");
