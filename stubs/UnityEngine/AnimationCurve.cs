@@ -80,37 +80,6 @@ namespace UnityEngine
 				m_vKeys.Add(vSorted[i]);
 		}
 
-		// Adds a key with smooth tangents; returns its index, or -1 when a key already has that time.
-		public int AddKey(float _Time, float _Value)
-		{
-			int nIndex = AddKey(new Keyframe(_Time, _Value));
-			if (nIndex >= 0)
-				SmoothKeyTangents(nIndex);
-			return nIndex;
-		}
-
-		// Adds a key; returns its index, or -1 when a key already has that time.
-		public int AddKey(Keyframe _Key)
-		{
-			int nIndex = 0;
-			while (nIndex < m_vKeys.Count && m_vKeys[nIndex].time < _Key.time)
-				nIndex++;
-			if (nIndex < m_vKeys.Count && m_vKeys[nIndex].time == _Key.time)
-				return -1;
-			m_vKeys.Insert(nIndex, _Key);
-			return nIndex;
-		}
-
-		public void RemoveKey(int _Index) { m_vKeys.RemoveAt(_Index); }
-
-		// Replaces a key; returns its new index.
-		public int MoveKey(int _Index, Keyframe _Key)
-		{
-			m_vKeys.RemoveAt(_Index);
-			int nIndex = AddKey(_Key);
-			return nIndex;
-		}
-
 		// Gives a key the slope through its neighbours.
 		private void SmoothKeyTangents(int _Index)
 		{
@@ -179,10 +148,5 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(_TimeStart, _ValueStart, 0f, fSlope), new Keyframe(_TimeEnd, _ValueEnd, fSlope, 0f));
 		}
 
-		// S-shaped curve from (t0, v0) to (t1, v1) with flat tangents.
-		public static AnimationCurve EaseInOut(float _TimeStart, float _ValueStart, float _TimeEnd, float _ValueEnd)
-		{
-			return new AnimationCurve(new Keyframe(_TimeStart, _ValueStart, 0f, 0f), new Keyframe(_TimeEnd, _ValueEnd, 0f, 0f));
-		}
 	}
 }

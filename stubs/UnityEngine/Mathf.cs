@@ -90,23 +90,6 @@ namespace UnityEngine
 		// Interpolates with t clamped to 0..1.
 		public static float Lerp(float _From, float _To, float _T) { return _From + (_To - _From) * Clamp01(_T); }
 
-		// Interpolates between angles in degrees along the shortest way.
-		public static float LerpAngle(float _A, float _B, float _T)
-		{
-			float fDelta = Repeat(_B - _A, 360f);
-			if (fDelta > 180f)
-				fDelta -= 360f;
-			return _A + fDelta * Clamp01(_T);
-		}
-
-		// Where value lies between a and b, clamped to 0..1 (0 when a equals b).
-		public static float InverseLerp(float _A, float _B, float _Value)
-		{
-			if (_A == _B)
-				return 0f;
-			return Clamp01((_Value - _A) / (_B - _A));
-		}
-
 		// Moves current towards target by at most maxDelta.
 		public static float MoveTowards(float _Current, float _Target, float _MaxDelta)
 		{
@@ -115,31 +98,17 @@ namespace UnityEngine
 			return _Current + Sign(_Target - _Current) * _MaxDelta;
 		}
 
-		// Shortest difference between two angles in degrees (-180..180).
-		public static float DeltaAngle(float _Current, float _Target)
-		{
-			float fDelta = Repeat(_Target - _Current, 360f);
-			if (fDelta > 180f)
-				fDelta -= 360f;
-			return fDelta;
-		}
-
 		public static float Sin(float _F) { return (float)Math.Sin(_F); }
 		public static float Cos(float _F) { return (float)Math.Cos(_F); }
 		public static float Tan(float _F) { return (float)Math.Tan(_F); }
 		public static float Asin(float _F) { return (float)Math.Asin(_F); }
 		public static float Acos(float _F) { return (float)Math.Acos(_F); }
-		public static float Atan(float _F) { return (float)Math.Atan(_F); }
 		public static float Atan2(float _Y, float _X) { return (float)Math.Atan2(_Y, _X); }
 		public static float Sqrt(float _F) { return (float)Math.Sqrt(_F); }
 		public static float Pow(float _F, float _P) { return (float)Math.Pow(_F, _P); }
-		public static float Exp(float _Power) { return (float)Math.Exp(_Power); }
 		public static float Log(float _F) { return (float)Math.Log(_F); }
 		public static float Log(float _F, float _P) { return (float)Math.Log(_F, _P); }
-		public static float Log10(float _F) { return (float)Math.Log10(_F); }
 		public static float Floor(float _F) { return (float)Math.Floor(_F); }
-		public static float Ceil(float _F) { return (float)Math.Ceiling(_F); }
-		public static int FloorToInt(float _F) { return (int)Math.Floor(_F); }
 		public static int CeilToInt(float _F) { return (int)Math.Ceiling(_F); }
 
 		// Rounds halves to the even neighbour, as Unity (Math.Round) does.

@@ -86,17 +86,6 @@ namespace UnityEngine
 			return new Quaternion(vAxis.x * fSin, vAxis.y * fSin, vAxis.z * fSin, (float)Math.Cos(fHalf));
 		}
 
-		// Gives the angle in degrees and the axis of this rotation.
-		public void ToAngleAxis(out float _Angle, out Vector3 _Axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			_Angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float fSin = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			_Axis = fSin > 0.0001f ? new Vector3(q.x / fSin, q.y / fSin, q.z / fSin) : Vector3.right;
-		}
-
 		// Shortest rotation taking one direction to another.
 		public static Quaternion FromToRotation(Vector3 _From, Vector3 _To)
 		{
@@ -230,15 +219,6 @@ namespace UnityEngine
 				_To = new Quaternion(-_To.x, -_To.y, -_To.z, -_To.w);
 			float fA = 1f - _T;
 			return Normalize(new Quaternion(fA * _From.x + _T * _To.x, fA * _From.y + _T * _To.y, fA * _From.z + _T * _To.z, fA * _From.w + _T * _To.w));
-		}
-
-		// Rotates from towards to by at most maxDegreesDelta.
-		public static Quaternion RotateTowards(Quaternion _From, Quaternion _To, float _MaxDegreesDelta)
-		{
-			float fAngle = Angle(_From, _To);
-			if (fAngle == 0f)
-				return _To;
-			return SlerpUnclamped(_From, _To, Math.Min(1f, _MaxDegreesDelta / fAngle));
 		}
 
 		// Applies b first, then a.

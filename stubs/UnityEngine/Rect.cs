@@ -19,11 +19,6 @@ namespace UnityEngine
 			m_fHeight = _Height;
 		}
 
-		public static Rect MinMaxRect(float _Left, float _Top, float _Right, float _Bottom)
-		{
-			return new Rect(_Left, _Top, _Right - _Left, _Bottom - _Top);
-		}
-
 		public float x { get { return m_fXMin; } set { m_fXMin = value; } }
 		public float y { get { return m_fYMin; } set { m_fYMin = value; } }
 		public float width { get { return m_fWidth; } set { m_fWidth = value; } }
@@ -53,11 +48,6 @@ namespace UnityEngine
 		public bool Contains(Vector3 _Point)
 		{
 			return _Point.x >= xMin && _Point.x < xMax && _Point.y >= yMin && _Point.y < yMax;
-		}
-
-		public bool Overlaps(Rect _Other)
-		{
-			return _Other.xMax > xMin && _Other.xMin < xMax && _Other.yMax > yMin && _Other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect _A, Rect _B) { return _A.Equals(_B); }

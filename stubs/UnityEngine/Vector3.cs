@@ -86,17 +86,6 @@ namespace UnityEngine
 		// Multiplies this vector component-wise by another.
 		public void Scale(Vector3 _Scale) { x *= _Scale.x; y *= _Scale.y; z *= _Scale.z; }
 
-		public static Vector3 Project(Vector3 _Vector, Vector3 _OnNormal)
-		{
-			float fSqr = Dot(_OnNormal, _OnNormal);
-			return fSqr < Mathf.Epsilon ? zero : _OnNormal * Dot(_Vector, _OnNormal) / fSqr;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 _Vector, float _MaxLength)
-		{
-			return _Vector.sqrMagnitude > _MaxLength * _MaxLength ? _Vector.normalized * _MaxLength : _Vector;
-		}
-
 		public static Vector3 Min(Vector3 _A, Vector3 _B) { return new Vector3(Math.Min(_A.x, _B.x), Math.Min(_A.y, _B.y), Math.Min(_A.z, _B.z)); }
 		public static Vector3 Max(Vector3 _A, Vector3 _B) { return new Vector3(Math.Max(_A.x, _B.x), Math.Max(_A.y, _B.y), Math.Max(_A.z, _B.z)); }
 
@@ -117,7 +106,9 @@ namespace UnityEngine
 			float fOmega = 2f / _SmoothTime;
 			float fX = fOmega * _DeltaTime;
 			float fExp = 1f / (1f + fX + 0.48f * fX * fX + 0.235f * fX * fX * fX);
-			Vector3 vChange = ClampMagnitude(_Current - _Target, _MaxSpeed * _SmoothTime);
+			Vector3 vChange = _Current - _Target;
+			if (vChange.magnitude > _MaxSpeed * _SmoothTime)
+				vChange = vChange.normalized * (_MaxSpeed * _SmoothTime);
 			Vector3 vOriginalTo = _Target;
 			_Target = _Current - vChange;
 			Vector3 vTemp = (_CurrentVelocity + vChange * fOmega) * _DeltaTime;
