@@ -28,6 +28,7 @@ public static class Program
 	public static void Start(string _DataPath)
 	{
 		Driver.Reset(_DataPath);
+		Server.Start(Path.Combine(_DataPath, "server"));
 		Scenes.Register();
 		Driver.LoadScene("TitleScreen");
 	}

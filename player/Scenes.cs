@@ -88,6 +88,11 @@ public static partial class Scenes
 
 		DialogNews coNews = Build.Dialog<DialogNews>("DialogNews", -1.5f, 12f, 8f, "Banner", "BtnExit");
 		coNews._DialogInOut = Build.Fade(coNews.gameObject, true);
+		IDNews coNewsLoader = Build.Obj("IDNews", null).AddComponent<IDNews>();
+		coNewsLoader._Board = Build.Child(coNews, "Banner").GetComponent<Renderer>();
+		coNewsLoader._AndroidNewsVersionAdress = Server.URL + "news/version.txt";
+		coNewsLoader._TextureAdressAndroid = Server.URL + "news/news.png";
+		coNewsLoader._AndroidLink = Server.URL + "news/link.txt";
 
 		DialogConfirm coConfirm = Build.Dialog<DialogConfirm>("DialogConfirm", -2f, 8f, 5f, "YES", "NO");
 		coConfirm._IsModal = true;

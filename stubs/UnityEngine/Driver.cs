@@ -431,7 +431,7 @@ namespace UnityEngine
 			if (coWait is Coroutine)
 				return ((Coroutine)coWait).m_bDone;
 			if (coWait is WWW)
-				return ((WWW)coWait).isDone;
+				return ((WWW)coWait).WaitDone();
 			return _Coroutine.m_fWaitUntil < Time.frameCount;
 		}
 		internal static void Resume(Coroutine _Coroutine)

@@ -24,6 +24,7 @@ namespace UnityEngine
 		private byte[] m_vBytes;
 		private string m_sError;
 		private volatile bool m_bDone;
+		private ManualResetEventSlim m_Finished = new ManualResetEventSlim(false);
 		private AssetBundle m_AssetBundle;
 		private CancellationTokenSource m_Cancel = new CancellationTokenSource();
 
@@ -125,7 +126,12 @@ namespace UnityEngine
 			m_vBytes = _Bytes ?? new byte[0];
 			m_sError = _Error;
 			m_bDone = true;
+			m_Finished.Set();
 		}
+
+		// For the driver: a coroutine waiting on a request resumes on the next frame, once the loopback
+		// answer is in (frames are stepped faster than real time).
+		internal bool WaitDone() { m_Finished.Wait(TimeSpan.FromSeconds(35)); return m_bDone; }
 
 		public string url { get { return m_sUrl; } }
 		public bool isDone { get { return m_bDone; } }

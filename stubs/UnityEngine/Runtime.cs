@@ -158,6 +158,7 @@ namespace UnityEngine
 			Directory.CreateDirectory(_PersistentDataPath);
 			ms_sLoadedLevelName = "";
 			ms_nLoadedLevel = -1;
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
 		public static void LoadLevel(string _Name) { Driver.RequestLoad(_Name); }
