@@ -44,6 +44,8 @@ public static class GoogleIAB
 		else if (!GoogleIABStandIn.TakePayment(_ProductId)) { sError = "Unable to buy item (response: 6:Error): not paid"; nCode = 6; }
 		if (sError != null)
 		{
+			// The store's own error dialog.
+			Debug.Log("[GoogleIAB] Purchase failed: " + sError);
 			GoogleIABManager.Raise(() => GoogleIABManager.OnPurchaseFailed(sError, nCode));
 			return;
 		}
