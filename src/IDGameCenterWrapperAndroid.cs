@@ -399,7 +399,7 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 	
 	public override void RetrieveUsersScores(string[] strUsersIdArray, string strLeaderboardID, Action<string, List<IDGameCenterUserData>> EventRetrieveScoresSuccess, Action<string, string> EventRetrieveScoresFailed) {
 		if(IsLoggedIn) {
-			m_vFIFOUsersScores.Add(new RetrieveUsersScoresData(strUsersIdArray, strLeaderboardID, false, false, EventRetrieveScoresSuccess, EventRetrieveScoresFailed));
+			m_vFIFOUsersScores.Add(new RetrieveUsersScoresData(strUsersIdArray, m_vLeaderboadDictionary[strLeaderboardID], false, false, EventRetrieveScoresSuccess, EventRetrieveScoresFailed));
 			if(m_vFIFOUsersScores.Count == 1) {
 				PlayGameServices.loadScoresForLeaderboard(m_vFIFOUsersScores[0].LeaderboardID, GPGLeaderboardTimeScope.AllTime, m_vFIFOUsersScores[0].IsSocial, m_vFIFOUsersScores[0].IsPersonalWindow);
 			}
@@ -511,8 +511,9 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 	}
 	
 	private void EvReportAchievementSuccess(string strAchievementID, bool bNewlyUnlocked) {
-		if(m_vCashedAchievements.ContainsKey(strAchievementID)) {
-			m_vCashedAchievements.Remove(strAchievementID);
+		// The service answers with its id; the cache is kept by name.
+		if(m_vInvertAchievementDictionary.ContainsKey(strAchievementID)) {
+			m_vCashedAchievements.Remove(m_vInvertAchievementDictionary[strAchievementID]);
 		}
 	}
 

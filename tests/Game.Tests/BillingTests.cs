@@ -135,7 +135,6 @@ public class BillingTests : GameTest
 				coDonate._MonstersSet = new DonateMonster.MonsterSet[] { new DonateMonster.MonsterSet(), new DonateMonster.MonsterSet() };
 			});
 		};
-		GameInput.IsActive = true;
 		Scene();
 		Program.Command("tap Monster");
 		Assert.True(Logged("[GoogleIAB] Purchase failed: Unable to buy item"));

@@ -1,8 +1,9 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
-// Starts each test afresh: a new persistentDataPath, an empty scene, quiet logs, a store and sign-in service that hold nothing.
+// Starts each test afresh: a new persistentDataPath, an empty scene, quiet logs.
 public abstract class GameTest : IDisposable
 {
 	protected readonly string m_sDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -11,14 +12,25 @@ public abstract class GameTest : IDisposable
 	{
 		Driver.EchoLog = false;
 		Driver.Reset(m_sDataPath);
+		Fresh();
+	}
+
+	// The plugin stand-ins, the input lock and the cloud wrapper keep static state, as one run of the game
+	// does: each test starts a new run.
+	private static void Fresh()
+	{
 		GoogleIABStandIn.Reset();
 		Prime31.PlayGameServicesStandIn.Reset();
+		GameInput.IsActive = true;
+		IDCloudWrapper.ClearDownloadedCloudData();
+		foreach (FieldInfo coField in typeof(IDCloudWrapperAndroid).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (coField.FieldType == typeof(bool) || coField.FieldType == typeof(byte[]))
+				coField.SetValue(null, coField.FieldType == typeof(bool) ? (object)false : null);
 	}
 
 	public void Dispose()
 	{
 		Driver.Reset(m_sDataPath);
-		GoogleIABStandIn.Reset();
-		Prime31.PlayGameServicesStandIn.Reset();
+		Fresh();
 	}
 }
