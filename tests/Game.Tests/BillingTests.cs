@@ -37,7 +37,6 @@ public class BillingTests : GameTest
 		Assert.False(Donate.GetChild(0).gameObject.activeSelf);
 		Assert.False(Unlocked);
 		Assert.Equal(0, PlayerPrefsWrapper.GetIntSecure("IAP_SecondStageUnlocked", 0));
-		Program.Command("wait 2");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 	}
 
