@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Starts each test afresh: a new persistentDataPath, an empty scene, quiet logs.
@@ -11,10 +12,25 @@ public abstract class GameTest : IDisposable
 	{
 		Driver.EchoLog = false;
 		Driver.Reset(m_sDataPath);
+		Fresh();
+	}
+
+	// The plugin stand-ins, the input lock and the cloud wrapper keep static state, as one run of the game
+	// does: each test starts a new run.
+	private static void Fresh()
+	{
+		GoogleIABStandIn.Reset();
+		Prime31.PlayGameServicesStandIn.Reset();
+		GameInput.IsActive = true;
+		IDCloudWrapper.ClearDownloadedCloudData();
+		foreach (FieldInfo coField in typeof(IDCloudWrapperAndroid).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			if (coField.FieldType == typeof(bool) || coField.FieldType == typeof(byte[]))
+				coField.SetValue(null, coField.FieldType == typeof(bool) ? (object)false : null);
 	}
 
 	public void Dispose()
 	{
 		Driver.Reset(m_sDataPath);
+		Fresh();
 	}
 }
