@@ -45,7 +45,8 @@ public static partial class Scenes
 		coFadeScreen._PercentLoaded = Build.Obj("PercentLoaded", coFade.transform).AddComponent<TextMesh>();
 		coFadeScreen._FadeInOut = Build.Fade(coFade, false);
 		coFadeScreen._Camera = coFadeCamera;
-		coFadeCamera.transform.parent = coFadeRoot.transform;
+		// The camera goes off with the fade, so that it sees nothing of the stage below it.
+		coFadeCamera.transform.parent = coFade.transform;
 
 		// Dialogs, nearer to the camera the later they open.
 		DialogMainMenu coMenu = Build.Dialog<DialogMainMenu>("DialogMainMenu", 0f, 16f, 10f, "ButtonStage1", "ButtonStage2", "BtnExit", "BtnCredits", "BtnRestore", "BtnLogin", "BtnMoreGames", "BtnIDLogo");
