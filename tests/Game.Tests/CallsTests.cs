@@ -1,0 +1,405 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Public calls with no caller in the game (issue 12), each followed from its call to its result.
+public class CallsTests : GameTest
+{
+	private static LocalizationManager.Row Row(params string[] _Columns) { return new LocalizationManager.Row { _Columns = _Columns }; }
+
+	[Fact]
+	public void LocalisationDetectsSwitchesAndLoadsTextures()
+	{
+		CultureInfo coCulture = CultureInfo.CurrentUICulture;
+		CultureInfo.CurrentUICulture = new CultureInfo("it-IT");
+		Texture2D coPl = Build.Blank("title_pl");
+		Driver.RegisterResource("Assets/Loc/title_pl.png", coPl);
+		LocalizationManager coLoc = null;
+		try
+		{
+			Driver.Build(() =>
+			{
+				coLoc = new GameObject("Loc").AddComponent<LocalizationManager>();
+				coLoc._LanguagesData = new LocalizationManager.LanguageData[0];
+				coLoc._Text = new[] { Row("HELLO", "greeting", "Hello", "Czesc", "Ciao") };
+				LocalizationManager.TextureRow coRow = new LocalizationManager.TextureRow(new List<Texture> { null, null, null, null });
+				coRow._TextID = "TITLE";
+				coRow.SetTexture(2, null, "Assets/Loc/title_pl.png");
+				coLoc._TextureText = new[] { coRow };
+			});
+		}
+		finally { CultureInfo.CurrentUICulture = coCulture; }
+		Assert.Equal(LocalizationManager.ELanguageID.ITALIAN, coLoc.SelectedLanguage);
+		Assert.Equal(3, PlayerPrefs.GetInt("SelectedLanguage", 0));
+		Assert.Equal("Ciao", coLoc.GetText("HELLO"));
+		Assert.Null(coLoc.GetTextureText("TITLE"));
+
+		LocalizationManager.ELanguageID eLoaded = LocalizationManager.ELanguageID.NOTES;
+		Action<LocalizationManager.ELanguageID> fnLoaded = _Id => eLoaded = _Id;
+		LocalizationManager.EventNewLanguageLoaded += fnLoaded;
+		coLoc.LoadLanguage(LocalizationManager.ELanguageID.POLISH);
+		LocalizationManager.EventNewLanguageLoaded -= fnLoaded;
+		Assert.Equal(LocalizationManager.ELanguageID.POLISH, eLoaded);
+		Assert.Equal("Czesc", coLoc.GetText("HELLO"));
+		Assert.Same(coPl, coLoc.GetTextureText("TITLE"));
+		Assert.Equal(2, PlayerPrefs.GetInt("SelectedLanguage", 0));
+		Assert.Equal("", coLoc.GetText("NOPE"));
+		Assert.Contains(Driver.Log, _Line => _Line.Contains("No Localized String ID -> NOPE"));
+
+		// A saved choice wins over the system language.
+		PlayerPrefs.Save();
+		Driver.Reset(m_sDataPath);
+		Driver.Build(() =>
+		{
+			coLoc = new GameObject("Loc").AddComponent<LocalizationManager>();
+			coLoc._LanguagesData = new LocalizationManager.LanguageData[0];
+			coLoc._Text = new[] { Row("HELLO", "greeting", "Hello", "Czesc", "Ciao") };
+			coLoc._TextureText = new LocalizationManager.TextureRow[0];
+		});
+		Assert.Equal("Czesc", coLoc.GetText("HELLO"));
+	}
+
+	[Fact]
+	public void NativeHelpersAlertShareAndUnits()
+	{
+		List<string> vAnswers = new List<string>();
+		Action<string> fnAnswer = vAnswers.Add;
+		IDEtceteraWrapper.AddAlertDelegate(fnAnswer);
+		IDEtceteraWrapper.AddAlertDelegate(fnAnswer);
+		IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Title", "Sure?", new[] { "Yes", "No", "Later" });
+		Assert.Equal(new[] { "Yes", "No" }, EtceteraStandIn.OpenAlertButtons);
+		Assert.True(EtceteraStandIn.PressButton("No"));
+		Driver.Step();
+		IDEtceteraWrapper.RemoveAlertDelegate(fnAnswer);
+		Assert.Equal(new[] { "No" }, vAnswers);
+
+		IDEtceteraWrapper.AskForReview("Rate", "Please", "123", false);
+		IDEtceteraWrapper.ShowActivityView("Loading");
+		IDEtceteraWrapper.HideActivityView();
+		IDEtceteraWrapper.ShowEmailComposer("a@b.c", "Hi", "Body", false);
+		IDEtceteraWrapper.ShareImage("pic.png", new Texture2D(8, 4), "Album", "Share", "Subj", "Text", null, null);
+		string sPic = Application.persistentDataPath + "/pic.png";
+		Assert.Equal(8, LoadPng(sPic).width);
+		Assert.Equal(sPic, PlayerPrefs.GetString("ShareImgPath", ""));
+		IDEtceteraWrapper.ShareScreenshot("shot.png", "Album", "Share", "Subj", "Text");
+		Assert.Equal(Screen.width, LoadPng(Application.persistentDataPath + "/shot.png").width);
+		foreach (string sLine in new[] { "[Review] Rate: Please", "[Progress] : Loading", "[Progress] hidden", "[Email] to a@b.c: Hi", "[Share] Share: Subj - Text [" + sPic + "]" })
+			Assert.Contains(Driver.Log, _Line => _Line.StartsWith(sLine));
+
+		CultureInfo coCulture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Assert.Equal("US", IDEtceteraWrapper.GetCountryCode());
+			Assert.False(IDEtceteraWrapper.IsMetricSystem());
+			CultureInfo.CurrentCulture = new CultureInfo("pl-PL");
+			Assert.Equal("PL", IDEtceteraWrapper.GetCountryCode());
+			Assert.True(IDEtceteraWrapper.IsMetricSystem());
+		}
+		finally { CultureInfo.CurrentCulture = coCulture; }
+	}
+
+	private static Texture2D LoadPng(string _Path)
+	{
+		Texture2D coTexture = new Texture2D(2, 2);
+		Assert.True(coTexture.LoadImage(File.ReadAllBytes(_Path)));
+		return coTexture;
+	}
+
+	[Fact]
+	public void UtilitiesTimePathsFilesCrcTextAndScreenshot()
+	{
+		Util.SaveTime("Left", DateTime.Now.AddHours(-2));
+		Assert.InRange(Util.GetPassedTimeSinceLastTime("Left").TotalMinutes, 119.9, 120.1);
+		IDUtils.UtilTime.SaveTime("Left2", DateTime.Now.AddMinutes(-30));
+		Assert.InRange(IDUtils.UtilTime.GetPassedTimeSinceLastTime("Left2").TotalMinutes, 29.9, 30.1);
+		Assert.InRange((DateTime.Now - IDUtils.UtilTime.LoadTime("Left2")).TotalMinutes, 29.9, 30.1);
+		PlayerPrefs.SetString("Bad", "not a date");
+		Assert.Equal(TimeSpan.Zero, Util.GetPassedTimeSinceLastTime("Bad"));
+
+		Assert.Equal("c.tar", Util.GetFileName("a/b/c.tar.gz"));
+		Assert.Equal("gz", Util.GetFileExtension("a/b/c.tar.gz"));
+		Assert.Equal("a/b", Util.GetFileDir("a/b/c.tar.gz"));
+		Assert.Equal("", Util.GetFileDir("c.png"));
+		Assert.Equal("Sprites/x", Util.GetResourceFilePath("Assets/Resources/Sprites/x.png"));
+		Assert.Equal("ui/icon", IDUtils.UtilFile.GetResourceFilePath("Assets/Resources/ui/icon.png"));
+		Assert.Equal(Application.persistentDataPath + "/", Util.GetMasterPath());
+
+		string sFile = Path.Combine(m_sDataPath, "notes.txt");
+		IDUtils.UtilFile.WriteAllLines(sFile, new[] { "one", "two" });
+		Assert.Equal(new[] { "one", "two" }, IDUtils.UtilFile.ReadAllLines(sFile));
+		IDUtils.UtilFile.WriteAllText(sFile, "żółw");
+		Assert.Equal("żółw", IDUtils.UtilFile.ReadAllText(sFile));
+		Assert.Empty(IDUtils.UtilFile.ReadAllLines(Path.Combine(m_sDataPath, "none.txt")));
+		byte[] vCrc = IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abc"));
+		Assert.Equal(16, vCrc.Length);
+		Assert.True(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abc"))));
+		Assert.False(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abd"))));
+		Assert.False(IDUtils.UtilFile.CompareCRC(null, null));
+		Assert.Equal("abc", IDUtils.UtilText.GetString(IDUtils.UtilText.GetBytes("abc")));
+		Assert.Equal("001.234.567", IDUtils.UtilText.FormatScore(1234567));
+		Assert.Equal("Hello", IDUtils.UtilText.ReduceTextSize("Hello big world", 1f, null));
+
+		Camera coCamera = new GameObject("Cam").AddComponent<Camera>();
+		Texture2D coShot = Util.GetScreenShot(coCamera, 64, 32, 24);
+		Assert.Equal(new[] { 64, 32 }, new[] { coShot.width, coShot.height });
+		Assert.Equal(16, IDUtils.UtilEtcetera.GetScreenShot(coCamera, 16, 8, 0).width);
+		Assert.Null(coCamera.targetTexture);
+		Assert.Null(RenderTexture.active);
+
+		Util.OpenFacebookPage("http://127.0.0.1/page", "fb://page");
+		Assert.Equal(new[] { "[OpenURL] fb://page", "[OpenURL] http://127.0.0.1/page" }, Driver.Log.FindAll(_Line => _Line.StartsWith("[OpenURL]")).ToArray());
+
+		Assert.Equal(-90f, Util.Angle(Vector3.right, Vector3.forward), 3);
+		Assert.Equal(90f, IDUtils.UtilMath.Angle(Vector3.forward, Vector3.right), 3);
+		Assert.Equal(20f, Util.Lerp(0f, 10f, 2f));
+		Assert.Equal(7.071f, IDUtils.UtilMath.Slerp(0f, 10f, 0.5f), 3);
+		Assert.False(Util.Approximately(1f, 1.1f, 0.1f));
+		Assert.True(IDUtils.UtilMath.Approximately(1f, 1.05f, 0.1f));
+	}
+
+	private static T Until<T>(Func<T> _Try, float _Wait) where T : class
+	{
+		T oResult = null;
+		for (int i = 0; i < 30 && oResult == null; i++)
+		{
+			oResult = _Try();
+			Driver.Run(_Wait);
+		}
+		return oResult;
+	}
+
+	[Fact]
+	public void AssetBundlesDownloadedSavedKeptReadFromFileAndUnloaded()
+	{
+		string sDataPath = Application.dataPath;
+		Application.dataPath = m_sDataPath + "/App/Data";
+		try
+		{
+			Directory.CreateDirectory(m_sDataPath + "/Documents");
+			Assert.Equal(m_sDataPath + "/Documents", AssetBundleLoader.GetiPhoneDocumentsPath());
+			TextAsset coText = new TextAsset("hi") { name = "Hi" };
+			string sServed = m_sDataPath + "/served.bundle";
+			File.WriteAllBytes(sServed, AssetBundle.Create("Pack", coText).ToBytes());
+			Host coHost = new GameObject("Host").AddComponent<Host>();
+			List<string> vLoaded = new List<string>();
+			string sFailed = null;
+			Func<string, string, System.Collections.IEnumerator> fnOpen = (_Name, _Url) => AssetBundleLoader.OpenBundleOrDownloadThanSave(null, _Name, _Url, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), _Error => sFailed = _Error);
+
+			coHost.StartCoroutine(fnOpen("Pack", "file://" + sServed));
+			Driver.Steps(3);
+			Assert.Equal(new[] { "Pack:Pack" }, vLoaded);
+			Assert.True(AssetBundleLoader.IsBundleExist("Pack"));
+			Assert.Same(coText, AssetBundleLoader.GetBundle("Pack").Load("Hi"));
+			// Kept by name: a second open answers from memory at once.
+			File.Delete(sServed);
+			coHost.StartCoroutine(fnOpen("Pack", "file://" + sServed));
+			Assert.Equal(2, vLoaded.Count);
+
+			// A saved file is read before the url is tried.
+			File.WriteAllBytes(m_sDataPath + "/Documents/Other.assetbundle", AssetBundle.Create("Other", new TextAsset("x") { name = "X" }).ToBytes());
+			coHost.StartCoroutine(fnOpen("Other", "file://" + sServed));
+			Driver.Steps(3);
+			Assert.Equal("Other:Other", vLoaded[2]);
+			Assert.NotNull(AssetBundleLoader.GetBundle("Other").Load("X"));
+			coHost.StartCoroutine(fnOpen("Gone", "file://" + sServed));
+			Driver.Steps(3);
+			Assert.StartsWith("Couldn't open file", sFailed);
+			Assert.Null(AssetBundleLoader.GetBundle("Gone"));
+
+			AssetBundleLoader.UnloadBundle("Pack");
+			Assert.Null(AssetBundleLoader.GetBundle("Pack"));
+			Assert.True(coText == null);
+			AssetBundleLoader.UnloadAll();
+			Assert.Null(AssetBundleLoader.GetBundle("Other"));
+		}
+		finally { Application.dataPath = sDataPath; AssetBundleLoader.UnloadAll(); }
+	}
+
+	[Fact]
+	public void AudioFadesAndStreamSaver()
+	{
+		AudioSource coSource = Build.Sound(new GameObject("Music"), "loop", 5f, true);
+		Host coHost = coSource.gameObject.AddComponent<Host>();
+		bool bDone = false;
+		coHost.StartCoroutine(coSource.fadeOut(1f, () => bDone = true));
+		Driver.Run(0.5f);
+		Assert.InRange(coSource.volume, 0.45f, 0.55f);
+		Driver.Run(0.6f);
+		Assert.True(bDone);
+		Assert.Equal(0f, coSource.volume);
+		bDone = false;
+		coHost.StartCoroutine(coSource.fadeIn(Build.Silent("other", 3f), 1f, 0.8f, () => bDone = true));
+		Driver.Run(0.5f);
+		Assert.Equal("other", coSource.clip.name);
+		Assert.InRange(coSource.volume, 0.35f, 0.45f);
+		Driver.Run(0.6f);
+		Assert.True(bDone);
+		Assert.Equal(0.8f, coSource.volume);
+
+		AudioFadeInOut coFade = null;
+		Driver.Build(() =>
+		{
+			coFade = new GameObject("Fader").AddComponent<AudioFadeInOut>();
+			coFade._AudioSource = Build.Sound(coFade.gameObject, "music", 10f, true);
+			coFade._FadeInOutCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			coFade._FadeInOnAwake = true;
+		});
+		Driver.Step();
+		Assert.True(coFade.IsPlaying());
+		Driver.Steps(24);
+		Assert.InRange(coFade._AudioSource.volume, 0.45f, 0.55f);
+		Driver.Steps(30);
+		Assert.Equal(1f, coFade._AudioSource.volume);
+		Assert.False(coFade.enabled);
+		coFade.FadeOut();
+		Driver.Steps(51);
+		Assert.Equal(0f, coFade._AudioSource.volume);
+		Assert.False(coFade.IsPlaying());
+
+		// The saver writes what its source's filter read hands it, then the header when the clip ends.
+		string sDirectory = Directory.GetCurrentDirectory();
+		Directory.SetCurrentDirectory(m_sDataPath);
+		try
+		{
+			Driver.Build(() =>
+			{
+				GameObject coRec = new GameObject("Rec");
+				Build.Sound(coRec, "none", 1f, false).clip = null;
+				coRec.AddComponent<MusicStreamSaver>();
+			});
+			MusicStreamSaver.clpMicrophone = Build.Silent("mic", 0.5f);
+			Driver.Run(0.7f);
+		}
+		finally { Directory.SetCurrentDirectory(sDirectory); }
+		byte[] vWav = File.ReadAllBytes(Path.Combine(m_sDataPath, "recTest.wav"));
+		Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(vWav, 0, 4));
+		Assert.Equal("WAVEfmt ", System.Text.Encoding.ASCII.GetString(vWav, 8, 8));
+		Assert.Equal(44100, BitConverter.ToInt32(vWav, 24));
+		Assert.Equal(vWav.Length - 44, BitConverter.ToInt32(vWav, 40));
+		Assert.InRange(vWav.Length - 44, 0.5 * 44100 * 4, 0.6 * 44100 * 4);
+	}
+
+	[Fact]
+	public void ItemSavesItsSongAsJsonAndObjectsAsXml()
+	{
+		GameObject coObject = new GameObject("Monster");
+		coObject.SetActive(false);
+		Item coItem = coObject.AddComponent<Item>();
+		byte[] vFrames = new byte[32];
+		for (int i = 0; i < 8; i++)
+			BitConverter.GetBytes(i * 0.5f).CopyTo(vFrames, i * 4);
+		coItem.LoadSong(2, vFrames);
+		byte[] vSaved = coItem.SaveSong(1, 0);
+		System.Reflection.BindingFlags eFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		typeof(Item).GetMethod("SaveSongToPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		Assert.StartsWith("{", PlayerPrefs.GetString("Monster_1_3Monster", ""));
+		coItem.LoadSong(0, new byte[0]);
+		typeof(Item).GetMethod("LoadSongFromPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		Assert.Equal(vSaved, coItem.SaveSong(1, 0));
+		// An empty song saves an empty string, which loading leaves alone.
+		coItem.LoadSong(0, new byte[0]);
+		typeof(Item).GetMethod("SaveSongToPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		Assert.Equal("", PlayerPrefs.GetString("Monster_1_3Monster", "x"));
+		coItem.LoadSong(2, vFrames);
+		typeof(Item).GetMethod("LoadSongFromPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		Assert.Equal(vSaved, coItem.SaveSong(1, 0));
+
+		Item.RecSong coSong = new Item.RecSong();
+		coSong.m_vRecData.Add(new Item.RecKeyFrame(new Vector3(1f, 2f, 3f), 0.25f));
+		Item.SaveObject("SongXml", coSong);
+		Item.RecSong coRead = (Item.RecSong)Item.LoadObject("SongXml", typeof(Item.RecSong));
+		Assert.Equal(new Vector3(1f, 2f, 3f), coRead.m_vRecData[0].GetPosition());
+		Assert.Equal(0.25f, coRead.m_vRecData[0].m_fTime);
+		Assert.Null(Item.LoadObject("Missing", typeof(Item.RecSong)));
+	}
+
+	[Fact]
+	public void EditorSimulatorsRunButAreNotReachedAndPassNoPurchase()
+	{
+		Program.Start(m_sDataPath);
+		Program.Command("wait 7");
+		Assert.IsType<IDInAppManagerAndroid_GoogleIAB>(IDInAppManager.singleton);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDInAppManagerEditor)));
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDGameCenterWrapperEditor)));
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDCloudEditorBinding)));
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDGameCenterBinding)));
+		Driver.Reset(m_sDataPath);
+
+		string sDataPath = Application.dataPath;
+		Application.dataPath = m_sDataPath + "/Assets";
+		Directory.CreateDirectory(Application.dataPath + "/#DebugStuff");
+		List<string> vEvents = new List<string>();
+		Action<string> fnBought = _Name => vEvents.Add("game " + _Name);
+		Action<string, string> fnFailed = (_Name, _Error) => vEvents.Add("game failed " + _Name);
+		Action<string> fnRaw = _Id => vEvents.Add("bought " + _Id);
+		Action<string> fnRevoked = _Id => vEvents.Add("revoked " + _Id);
+		Action<string, string> fnNotRevoked = (_Id, _Error) => vEvents.Add("not revoked " + _Id);
+		IDInAppManager.EventPurchaseSuccesfull += fnBought;
+		IDInAppManager.EventPurchaseFailed += fnFailed;
+		IDInAppManager.EventPurchaseRevokeSuccess += fnBought;
+		IDInAppBindingEditor.EventPurchaseSuccess += fnRaw;
+		IDInAppBindingEditor.EventRevokeSuccess += fnRevoked;
+		IDInAppBindingEditor.EventRevokeFailed += fnNotRevoked;
+		try
+		{
+			// The shop: its catalogue (InApp/BASE_json) is not shipped, so it knows no product.
+			IDInAppManagerEditor coShop = null;
+			Driver.Build(() => coShop = new GameObject("Shop").AddComponent<IDInAppManagerEditor>());
+			Assert.False(coShop.HasProductByName("Stage2"));
+			Assert.Throws<NullReferenceException>(() => coShop.PurchaseProduct("Stage2"));
+			UnityEngine.Random.seed = 1;
+			IDInAppBindingEditor.Purchase("com.game.stage2");
+			Driver.Run(0.6f);
+			Assert.Equal(new[] { "bought com.game.stage2" }, vEvents);
+			Assert.Null(GameObject.Find("New Game Object"));
+			vEvents.Clear();
+			for (int i = 0; i < 10; i++)
+			{
+				IDInAppBindingEditor.Revoke("com.game.stage2");
+				Driver.Run(0.6f);
+			}
+			Assert.Contains("revoked com.game.stage2", vEvents);
+			Assert.Contains("not revoked com.game.stage2", vEvents);
+			Assert.DoesNotContain(Driver.Log, _Line => _Line.StartsWith("Exception") || _Line.StartsWith("Error"));
+			Assert.Null(GameObject.Find("New Game Object"));
+
+			// The cloud: what is saved reaches the file and loads back.
+			IDCloudWrapperEditor.CloudEnabled = true;
+			IDCloudWrapperEditor.SetIntForCloud("Crystals", 5);
+			string sCloud = Application.dataPath + "/#DebugStuff/CloudData.txt";
+			Assert.NotNull(Until(() => { if (!File.Exists(sCloud)) IDCloudWrapperEditor.Save(); return File.Exists(sCloud) ? sCloud : null; }, 3.1f));
+			Dictionary<string, object> vCloud = Until(() => { Dictionary<string, object> v; IDCloudWrapperEditor.ConsumeCloudData(out v); if (v == null) IDCloudWrapperEditor.Load(); return v; }, 3.1f);
+			Assert.Equal("5", vCloud["Crystals"]);
+
+			// The game center: log in, report a score into the leaderboard file and read it back.
+			File.WriteAllLines(Application.dataPath + "/#DebugStuff/GCL_board.txt", new[] { "ID_x;x;900;1" });
+			IDGameCenterWrapperEditor coCenter = null;
+			Driver.Build(() => coCenter = new GameObject("Center").AddComponent<IDGameCenterWrapperEditor>());
+			Assert.NotNull(Until(() => { if (!coCenter.IsLoggedIn) coCenter.LogIn(); return coCenter.IsLoggedIn ? "in" : null; }, 0.6f));
+			string sMe = coCenter.PlayerIdentifier;
+			Assert.NotNull(Until(() => { bool bIn = File.ReadAllText(Application.dataPath + "/#DebugStuff/GCL_board.txt").Contains(sMe + ";"); if (!bIn) coCenter.ReportScore(500, "board", false); return bIn ? "in" : null; }, 0.6f));
+			Assert.Equal(new[] { "ID_x;x;900;1", sMe + ";" + coCenter.PlayerAlias + ";500;0" }, File.ReadAllLines(Application.dataPath + "/#DebugStuff/GCL_board.txt"));
+			List<IDGameCenterUserData> vScores = Until(() => { List<IDGameCenterUserData> v = null; coCenter.RetrieveUsersScores(new[] { sMe }, "board", (_Board, _Got) => v = _Got, null); Driver.Run(1.6f); return v; }, 0f);
+			Assert.Equal(500L, Assert.Single(vScores)._Value);
+			coCenter.LogOut();
+			Driver.Run(0.6f);
+			Assert.False(coCenter.IsLoggedIn);
+		}
+		finally
+		{
+			Application.dataPath = sDataPath;
+			IDInAppManager.EventPurchaseSuccesfull -= fnBought;
+			IDInAppManager.EventPurchaseFailed -= fnFailed;
+			IDInAppManager.EventPurchaseRevokeSuccess -= fnBought;
+			IDInAppBindingEditor.EventPurchaseSuccess -= fnRaw;
+			IDInAppBindingEditor.EventRevokeSuccess -= fnRevoked;
+			IDInAppBindingEditor.EventRevokeFailed -= fnNotRevoked;
+		}
+	}
+}
+
+public class Host : MonoBehaviour { }
