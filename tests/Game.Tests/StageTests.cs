@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Stage 1 from the start (title, main menu, "ButtonStage1"): loading, dragging monsters onto slots,
-// the sync of the tracks, the stage menu and quitting, through the player's builders.
-public class StageTests : GameTest
+// Stage 1 from the start (title, main menu, "ButtonStage1"), through the player's builders.
+public abstract class StageTest : GameTest
 {
 	protected void StartStage()
 	{
@@ -29,6 +28,27 @@ public class StageTests : GameTest
 		Program.Command("wait 1");
 	}
 
+	// The monsters on stage, each with its slot, in MonsterManager's order.
+	protected static string OnStage()
+	{
+		List<string> vOn = new List<string>();
+		foreach (Item coMonster in MonsterManager.singleton._Monsters)
+			if (coMonster.IsOnStage)
+				vOn.Add(coMonster.name.Replace("(Clone)", "") + "@" + coMonster.COSlot.name);
+		return string.Join(" ", vOn);
+	}
+
+	protected static void WaitLoop()
+	{
+		int nLoops = Synchro.singleton.Loops;
+		while (Synchro.singleton.Loops == nLoops)
+			Driver.Step();
+	}
+}
+
+// Loading, dragging monsters onto slots, the sync of the tracks, the stage menu and quitting.
+public class StageTests : StageTest
+{
 	[Fact]
 	public void StageLoadCountsToFullThenOpensInputAndMonstersFall()
 	{
@@ -99,8 +119,8 @@ public class StageTests : GameTest
 		Drag("Drums", "Slot1");
 		Drag("Bass", "Slot2");
 		Drag("Bass", "Slot1");
-		Assert.Equal(Slot("Slot1"), Monster("Bass").COSlot);
-		Assert.Equal(Slot("Slot2"), Monster("Drums").COSlot);
+		Assert.Equal("Drums@Slot2 Bass@Slot1", OnStage());
+		Assert.Equal(Monster("Drums"), Slot("Slot2").COMonsterOnSlot);
 		Assert.True(Monster("Drums").COAudio.volume > 0.99f);
 		Assert.Equal(2, MonsterManager.singleton.NumPlayingMonsters);
 	}

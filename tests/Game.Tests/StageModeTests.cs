@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The stage's random mode and its scripted arrangement, from the stage menu.
+public class StageModeTests : StageTest
+{
+	[Fact]
+	public void RandomModePlacesOneAtOnceThenChangesMonstersEachLoopUntilPlayIsPressed()
+	{
+		StartStage();
+		UnityEngine.Random.seed = 3;
+		WaitLoop();
+		Program.Command("tap 4.BtnRandom");
+		Assert.True(MonsterManager.singleton.RandomEnabled);
+		Assert.NotNull(GameObject.Find("DialogStageMenu/4.BtnRandom/Glow"));
+		Assert.Equal(1, MonsterManager.singleton.NumMonstersOnStage);
+
+		HashSet<string> vSeen = new HashSet<string>();
+		for (int i = 0; i < 6; i++)
+		{
+			WaitLoop();
+			Assert.InRange(MonsterManager.singleton.NumMonstersOnStage, 1, 4);
+			vSeen.Add(OnStage());
+		}
+		Assert.True(vSeen.Count > 3);
+
+		Program.Command("tap 3.BtnPlayScripted");
+		Assert.False(MonsterManager.singleton.RandomEnabled);
+		Assert.Null(GameObject.Find("DialogStageMenu/4.BtnRandom/Glow"));
+	}
+
+	[Fact]
+	public void ScriptedArrangementPlacesLoopByLoopWrapsAndStopsOnRandom()
+	{
+		StartStage();
+		Drag("Voice", "Slot2");
+		WaitLoop();
+		Program.Command("tap 3.BtnPlayScripted");
+		Assert.Equal("Drums@Slot1 Bass@Slot3", OnStage());
+		WaitLoop();
+		Assert.Equal("Bass@Slot2 Keys@Slot4", OnStage());
+		WaitLoop();
+		Assert.Equal("Keys@Slot3 Voice@Slot1", OnStage());
+		WaitLoop();
+		Assert.Equal("Drums@Slot1 Bass@Slot3", OnStage());
+
+		Program.Command("tap 4.BtnRandom");
+		Program.Command("tap 4.BtnRandom");
+		Assert.False(MonsterManager.singleton.RandomEnabled);
+		string sStage = OnStage();
+		WaitLoop();
+		WaitLoop();
+		Assert.Equal(sStage, OnStage());
+	}
+}
