@@ -31,6 +31,20 @@ public class StageModeTests : StageTest
 	}
 
 	[Fact]
+	public void InRandomModeAMonsterGoesHomeAfterItsLoops()
+	{
+		StartStage();
+		MonsterManager.singleton._RandomNumLoops = 100;
+		WaitLoop();
+		Program.Command("tap 4.BtnRandom");
+		string sPlaced = OnStage();
+		WaitLoop();
+		Assert.Equal(sPlaced, OnStage());
+		WaitLoop();
+		Assert.Equal("", OnStage());
+	}
+
+	[Fact]
 	public void ScriptedArrangementPlacesLoopByLoopWrapsAndStopsOnRandom()
 	{
 		StartStage();

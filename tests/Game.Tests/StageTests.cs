@@ -126,6 +126,16 @@ public class StageTests : StageTest
 	}
 
 	[Fact]
+	public void DropFromHomeOnTakenSlotSendsTheOccupantHome()
+	{
+		StartStage();
+		Drag("Drums", "Slot1");
+		Drag("Bass", "Slot1");
+		Assert.Equal("Bass@Slot1", OnStage());
+		Assert.Equal(-3f, Monster("Drums").transform.position.y, 3);
+	}
+
+	[Fact]
 	public void LoopIsCountedAtTheMasterWrapAndClapKeepsInPhase()
 	{
 		StartStage();
@@ -166,6 +176,19 @@ public class StageTests : StageTest
 		Program.Command("wait 1");
 		Program.Command("tap Fredzel");
 		Assert.True(coShow.IsPlaying("GuiHide"));
+	}
+
+	[Fact]
+	public void EscapeAsksToQuitWithThePanelHidden()
+	{
+		StartStage();
+		Program.Command("key Escape");
+		Program.Command("wait 1");
+		Assert.True(DialogManager.singleton.IsDialogVisible("DialogConfirm"));
+		Program.Command("key Escape");
+		Program.Command("wait 1");
+		Assert.False(DialogManager.singleton.IsDialogVisible("DialogConfirm"));
+		Assert.Equal("Game_music01", Application.loadedLevelName);
 	}
 
 	[Fact]
