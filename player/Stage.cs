@@ -38,7 +38,6 @@ public static partial class Scenes
 		Camera coCamera = coObject.AddComponent<Camera>();
 		coCamera.fieldOfView = 60f;
 		coCamera.farClipPlane = 100f;
-		coObject.AddComponent<AudioListener>();
 		Build.Obj("ManagerSortScale", null).AddComponent<ManagerSortScale>();
 		return coCamera;
 	}

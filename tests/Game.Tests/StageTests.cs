@@ -93,6 +93,8 @@ public class StageTests : StageTest
 			Program.Command("wait 3");
 			Assert.NotNull(GameObject.Find("Tutorial/Hand"));
 			Assert.Null(GameObject.Find("Lights/StageGlow"));
+			Material coSpot = GameObject.Find("Lights/Spotlight1").GetComponent<Renderer>().material;
+			Assert.True(coSpot.GetColor("_TintColor").a < 0f);
 			Item coDrums = Monster("Drums");
 			Drag("Drums", "Slot2");
 			Assert.Equal(Slot("Slot2"), coDrums.COSlot);
@@ -102,6 +104,7 @@ public class StageTests : StageTest
 			Assert.Equal(new[] { coDrums }, vPlaced);
 			Assert.Null(GameObject.Find("Tutorial"));
 			Assert.NotNull(GameObject.Find("Lights/StageGlow"));
+			Assert.True(coSpot.GetColor("_TintColor").a >= 0.3f);
 
 			Drag("Drums", "640 60");
 			Assert.False(coDrums.IsOnStage);
