@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Stage 1 from the start (title, main menu, "ButtonStage1"): loading, dragging monsters onto slots,
-// the sync of the tracks, the stage menu and quitting, through the player's builders.
-public class StageTests : GameTest
+// Stage 1 from the start (title, main menu, "ButtonStage1"), through the player's builders.
+public abstract class StageTest : GameTest
 {
 	protected void StartStage()
 	{
@@ -29,6 +28,27 @@ public class StageTests : GameTest
 		Program.Command("wait 1");
 	}
 
+	// The monsters on stage, each with its slot, in MonsterManager's order.
+	protected static string OnStage()
+	{
+		List<string> vOn = new List<string>();
+		foreach (Item coMonster in MonsterManager.singleton._Monsters)
+			if (coMonster.IsOnStage)
+				vOn.Add(coMonster.name.Replace("(Clone)", "") + "@" + coMonster.COSlot.name);
+		return string.Join(" ", vOn);
+	}
+
+	protected static void WaitLoop()
+	{
+		int nLoops = Synchro.singleton.Loops;
+		while (Synchro.singleton.Loops == nLoops)
+			Driver.Step();
+	}
+}
+
+// Loading, dragging monsters onto slots, the sync of the tracks, the stage menu and quitting.
+public class StageTests : StageTest
+{
 	[Fact]
 	public void StageLoadCountsToFullThenOpensInputAndMonstersFall()
 	{
@@ -73,6 +93,8 @@ public class StageTests : GameTest
 			Program.Command("wait 3");
 			Assert.NotNull(GameObject.Find("Tutorial/Hand"));
 			Assert.Null(GameObject.Find("Lights/StageGlow"));
+			Material coSpot = GameObject.Find("Lights/Spotlight1").GetComponent<Renderer>().material;
+			Assert.True(coSpot.GetColor("_TintColor").a < 0f);
 			Item coDrums = Monster("Drums");
 			Drag("Drums", "Slot2");
 			Assert.Equal(Slot("Slot2"), coDrums.COSlot);
@@ -82,6 +104,7 @@ public class StageTests : GameTest
 			Assert.Equal(new[] { coDrums }, vPlaced);
 			Assert.Null(GameObject.Find("Tutorial"));
 			Assert.NotNull(GameObject.Find("Lights/StageGlow"));
+			Assert.True(coSpot.GetColor("_TintColor").a >= 0.3f);
 
 			Drag("Drums", "640 60");
 			Assert.False(coDrums.IsOnStage);
@@ -99,10 +122,20 @@ public class StageTests : GameTest
 		Drag("Drums", "Slot1");
 		Drag("Bass", "Slot2");
 		Drag("Bass", "Slot1");
-		Assert.Equal(Slot("Slot1"), Monster("Bass").COSlot);
-		Assert.Equal(Slot("Slot2"), Monster("Drums").COSlot);
+		Assert.Equal("Drums@Slot2 Bass@Slot1", OnStage());
+		Assert.Equal(Monster("Drums"), Slot("Slot2").COMonsterOnSlot);
 		Assert.True(Monster("Drums").COAudio.volume > 0.99f);
 		Assert.Equal(2, MonsterManager.singleton.NumPlayingMonsters);
+	}
+
+	[Fact]
+	public void DropFromHomeOnTakenSlotSendsTheOccupantHome()
+	{
+		StartStage();
+		Drag("Drums", "Slot1");
+		Drag("Bass", "Slot1");
+		Assert.Equal("Bass@Slot1", OnStage());
+		Assert.Equal(-3f, Monster("Drums").transform.position.y, 3);
 	}
 
 	[Fact]
@@ -146,6 +179,19 @@ public class StageTests : GameTest
 		Program.Command("wait 1");
 		Program.Command("tap Fredzel");
 		Assert.True(coShow.IsPlaying("GuiHide"));
+	}
+
+	[Fact]
+	public void EscapeAsksToQuitWithThePanelHidden()
+	{
+		StartStage();
+		Program.Command("key Escape");
+		Program.Command("wait 1");
+		Assert.True(DialogManager.singleton.IsDialogVisible("DialogConfirm"));
+		Program.Command("key Escape");
+		Program.Command("wait 1");
+		Assert.False(DialogManager.singleton.IsDialogVisible("DialogConfirm"));
+		Assert.Equal("Game_music01", Application.loadedLevelName);
 	}
 
 	[Fact]
