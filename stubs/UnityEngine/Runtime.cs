@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float timeSinceLevelLoad { get { return time - ms_fLevelLoadTime; } }
 		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance(float _DeltaTime)
 		{
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -82,7 +80,6 @@ namespace UnityEngine
 				Touch coTouch = new Touch();
 				coTouch.position = ms_vPosition;
 				coTouch.deltaTime = Time.deltaTime;
-				coTouch.tapCount = 1;
 				if (!ms_bWasHeld)
 					coTouch.phase = TouchPhase.Began;
 				else if (!ms_bHeld)
@@ -139,7 +136,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool runInBackground;
 		public static int targetFrameRate = -1;
-		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage
 		{
 			get
@@ -243,7 +239,6 @@ namespace UnityEngine
 		public string text;
 		public bool done;
 		public bool active = true;
-		public bool wasCanceled;
 
 		public static TouchScreenKeyboard Open(string _Text) { return Open(_Text, TouchScreenKeyboardType.Default); }
 		public static TouchScreenKeyboard Open(string _Text, TouchScreenKeyboardType _Type)
@@ -258,7 +253,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceName { get { return Environment.MachineName; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 	}
 
 	public class MissingComponentException : Exception
