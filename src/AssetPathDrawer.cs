@@ -60,10 +60,9 @@ public class AssetPathDrawer : PropertyDrawer
 		// field is cleared below.
 		if (property.stringValue.Length > 0)
 		{
-			string strPathRel = ConvertToRelative(property.stringValue);
             for (int i = 0; i < m_aPrefabFilesPath.Length; ++i)
 			{
-                if (m_aPrefabFilesPath[i] == strPathRel)
+                if (ConvertToProject(m_aPrefabFilesPath[i]) == property.stringValue)
 				{
                     m_nSelectedIndex = i;
 					break;
@@ -80,32 +79,16 @@ public class AssetPathDrawer : PropertyDrawer
     }
 
 	/// <summary>
-	/// Builds the stored value by stripping "Assets" from the data path and appending the absolute
-	/// file path.
+	/// Builds the stored value from a listed file's absolute path: the path Resources.Load takes
+	/// (under Resources, without the extension), or the project path ("Assets/...") otherwise.
 	/// </summary>
-	private string ConvertToProject(string strPathRel)
+	private string ConvertToProject(string strPathAbs)
 	{
-		string strPath = Application.dataPath;
+		string strPath = strPathAbs.Replace(Application.dataPath, "Assets");
 
 		if (((AssetPathAttribute)attribute).m_bOnlyResources)
-			strPath = strPath.Replace("Assets/Resources", "");
+			strPath = Util.GetResourceFilePath(strPath);
 
-		strPath = strPath.Replace("Assets", "");
-		strPath += strPathRel;
 		return strPath;
-	}
-
-	/// <summary>
-	/// Reverses the stored value by removing the data-path prefix, so it can be compared with the
-	/// scanned paths.
-	/// </summary>
-	private string ConvertToRelative(string strPathProject)
-	{
-		string strPath = Application.dataPath;
-
-		if (((AssetPathAttribute)attribute).m_bOnlyResources)
-			strPath = strPath.Replace("Assets/Resources", "");
-
-		return strPathProject.Replace(strPath, "");
 	}
 }
