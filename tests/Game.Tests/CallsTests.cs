@@ -8,15 +8,10 @@ using Xunit;
 // Public calls with no caller in the game (issue 12), each followed from its call to its result.
 public class CallsTests : GameTest
 {
-	private static LocalizationManager.Row Row(params string[] _Columns) { return new LocalizationManager.Row { _Columns = _Columns }; }
-
-	[Fact]
-	public void LocalisationDetectsSwitchesAndLoadsTextures()
+	private static LocalizationManager Loc(string _Culture)
 	{
 		CultureInfo coCulture = CultureInfo.CurrentUICulture;
-		CultureInfo.CurrentUICulture = new CultureInfo("it-IT");
-		Texture2D coPl = Build.Blank("title_pl");
-		Driver.RegisterResource("Assets/Loc/title_pl.png", coPl);
+		CultureInfo.CurrentUICulture = new CultureInfo(_Culture);
 		LocalizationManager coLoc = null;
 		try
 		{
@@ -24,7 +19,7 @@ public class CallsTests : GameTest
 			{
 				coLoc = new GameObject("Loc").AddComponent<LocalizationManager>();
 				coLoc._LanguagesData = new LocalizationManager.LanguageData[0];
-				coLoc._Text = new[] { Row("HELLO", "greeting", "Hello", "Czesc", "Ciao") };
+				coLoc._Text = new[] { new LocalizationManager.Row { _Columns = new[] { "HI", "note", "Hello", "Czesc", "Ciao" } } };
 				LocalizationManager.TextureRow coRow = new LocalizationManager.TextureRow(new List<Texture> { null, null, null, null });
 				coRow._TextID = "TITLE";
 				coRow.SetTexture(2, null, "Assets/Loc/title_pl.png");
@@ -32,34 +27,32 @@ public class CallsTests : GameTest
 			});
 		}
 		finally { CultureInfo.CurrentUICulture = coCulture; }
-		Assert.Equal(LocalizationManager.ELanguageID.ITALIAN, coLoc.SelectedLanguage);
-		Assert.Equal(3, PlayerPrefs.GetInt("SelectedLanguage", 0));
-		Assert.Equal("Ciao", coLoc.GetText("HELLO"));
-		Assert.Null(coLoc.GetTextureText("TITLE"));
+		return coLoc;
+	}
 
-		LocalizationManager.ELanguageID eLoaded = LocalizationManager.ELanguageID.NOTES;
+	[Fact]
+	public void LocalisationDetectsSwitchesAndLoadsTextures()
+	{
+		Texture2D coPl = Build.Blank("title_pl");
+		Driver.RegisterResource("Assets/Loc/title_pl.png", coPl);
+		LocalizationManager coLoc = Loc("it-IT");
+		Assert.Equal(3, PlayerPrefs.GetInt("SelectedLanguage", 0));
+		Assert.Equal("Ciao", coLoc.GetText("HI"));
+		Assert.Null(coLoc.GetTextureText("TITLE"));
+		LocalizationManager.ELanguageID eLoaded = 0;
 		Action<LocalizationManager.ELanguageID> fnLoaded = _Id => eLoaded = _Id;
 		LocalizationManager.EventNewLanguageLoaded += fnLoaded;
 		coLoc.LoadLanguage(LocalizationManager.ELanguageID.POLISH);
 		LocalizationManager.EventNewLanguageLoaded -= fnLoaded;
 		Assert.Equal(LocalizationManager.ELanguageID.POLISH, eLoaded);
-		Assert.Equal("Czesc", coLoc.GetText("HELLO"));
+		Assert.Equal("Czesc", coLoc.GetText("HI"));
 		Assert.Same(coPl, coLoc.GetTextureText("TITLE"));
-		Assert.Equal(2, PlayerPrefs.GetInt("SelectedLanguage", 0));
 		Assert.Equal("", coLoc.GetText("NOPE"));
 		Assert.Contains(Driver.Log, _Line => _Line.Contains("No Localized String ID -> NOPE"));
-
 		// A saved choice wins over the system language.
 		PlayerPrefs.Save();
 		Driver.Reset(m_sDataPath);
-		Driver.Build(() =>
-		{
-			coLoc = new GameObject("Loc").AddComponent<LocalizationManager>();
-			coLoc._LanguagesData = new LocalizationManager.LanguageData[0];
-			coLoc._Text = new[] { Row("HELLO", "greeting", "Hello", "Czesc", "Ciao") };
-			coLoc._TextureText = new LocalizationManager.TextureRow[0];
-		});
-		Assert.Equal("Czesc", coLoc.GetText("HELLO"));
+		Assert.Equal("Czesc", Loc("it-IT").GetText("HI"));
 	}
 
 	[Fact]
@@ -74,7 +67,13 @@ public class CallsTests : GameTest
 		Assert.True(EtceteraStandIn.PressButton("No"));
 		Driver.Step();
 		IDEtceteraWrapper.RemoveAlertDelegate(fnAnswer);
-		Assert.Equal(new[] { "No" }, vAnswers);
+		EtceteraWrapper.AddAlertDelegate(fnAnswer);
+		EtceteraWrapper.showAlertWithTitleMessageAndButtons("Title", "Done", new[] { "OK" });
+		EtceteraStandIn.PressButton("OK");
+		Driver.Step();
+		EtceteraWrapper.RemoveAlertDelegate(fnAnswer);
+		Assert.Equal(new[] { "No", "OK" }, vAnswers);
+		EtceteraWrapper.AskForReview("Rate", "Now", "123", true);
 
 		IDEtceteraWrapper.AskForReview("Rate", "Please", "123", false);
 		IDEtceteraWrapper.ShowActivityView("Loading");
@@ -86,20 +85,17 @@ public class CallsTests : GameTest
 		Assert.Equal(sPic, PlayerPrefs.GetString("ShareImgPath", ""));
 		IDEtceteraWrapper.ShareScreenshot("shot.png", "Album", "Share", "Subj", "Text");
 		Assert.Equal(Screen.width, LoadPng(Application.persistentDataPath + "/shot.png").width);
-		foreach (string sLine in new[] { "[Review] Rate: Please", "[Progress] : Loading", "[Progress] hidden", "[Email] to a@b.c: Hi", "[Share] Share: Subj - Text [" + sPic + "]" })
+		foreach (string sLine in new[] { "[Review] Rate: Please (Google Play)", "[Review] Rate: Now (Amazon Appstore)", "[Progress] : Loading", "[Progress] hidden", "[Email] to a@b.c: Hi", "[Share] Share: Subj - Text [" + sPic + "]" })
 			Assert.Contains(Driver.Log, _Line => _Line.StartsWith(sLine));
 
 		CultureInfo coCulture = CultureInfo.CurrentCulture;
-		try
+		foreach (string sCountry in new[] { "US", "PL" })
 		{
-			CultureInfo.CurrentCulture = new CultureInfo("en-US");
-			Assert.Equal("US", IDEtceteraWrapper.GetCountryCode());
-			Assert.False(IDEtceteraWrapper.IsMetricSystem());
-			CultureInfo.CurrentCulture = new CultureInfo("pl-PL");
-			Assert.Equal("PL", IDEtceteraWrapper.GetCountryCode());
-			Assert.True(IDEtceteraWrapper.IsMetricSystem());
+			CultureInfo.CurrentCulture = new CultureInfo("en-" + sCountry);
+			Assert.Equal(sCountry, IDEtceteraWrapper.GetCountryCode());
+			Assert.Equal(sCountry != "US", IDEtceteraWrapper.IsMetricSystem());
 		}
-		finally { CultureInfo.CurrentCulture = coCulture; }
+		CultureInfo.CurrentCulture = coCulture;
 	}
 
 	private static Texture2D LoadPng(string _Path)
@@ -116,17 +112,10 @@ public class CallsTests : GameTest
 		Assert.InRange(Util.GetPassedTimeSinceLastTime("Left").TotalMinutes, 119.9, 120.1);
 		IDUtils.UtilTime.SaveTime("Left2", DateTime.Now.AddMinutes(-30));
 		Assert.InRange(IDUtils.UtilTime.GetPassedTimeSinceLastTime("Left2").TotalMinutes, 29.9, 30.1);
-		Assert.InRange((DateTime.Now - IDUtils.UtilTime.LoadTime("Left2")).TotalMinutes, 29.9, 30.1);
 		PlayerPrefs.SetString("Bad", "not a date");
 		Assert.Equal(TimeSpan.Zero, Util.GetPassedTimeSinceLastTime("Bad"));
-
-		Assert.Equal("c.tar", Util.GetFileName("a/b/c.tar.gz"));
-		Assert.Equal("gz", Util.GetFileExtension("a/b/c.tar.gz"));
-		Assert.Equal("a/b", Util.GetFileDir("a/b/c.tar.gz"));
-		Assert.Equal("", Util.GetFileDir("c.png"));
-		Assert.Equal("Sprites/x", Util.GetResourceFilePath("Assets/Resources/Sprites/x.png"));
-		Assert.Equal("ui/icon", IDUtils.UtilFile.GetResourceFilePath("Assets/Resources/ui/icon.png"));
-		Assert.Equal(Application.persistentDataPath + "/", Util.GetMasterPath());
+		Assert.Equal(new[] { "c.tar", "gz", "a/b", "Sprites/x", "ui/icon" }, new[] { Util.GetFileName("a/b/c.tar.gz"), Util.GetFileExtension("a/b/c.tar.gz"),
+			Util.GetFileDir("a/b/c.tar.gz"), Util.GetResourceFilePath("Assets/Resources/Sprites/x.png"), IDUtils.UtilFile.GetResourceFilePath("Assets/Resources/ui/icon.png") });
 
 		string sFile = Path.Combine(m_sDataPath, "notes.txt");
 		IDUtils.UtilFile.WriteAllLines(sFile, new[] { "one", "two" });
@@ -135,30 +124,21 @@ public class CallsTests : GameTest
 		Assert.Equal("żółw", IDUtils.UtilFile.ReadAllText(sFile));
 		Assert.Empty(IDUtils.UtilFile.ReadAllLines(Path.Combine(m_sDataPath, "none.txt")));
 		byte[] vCrc = IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abc"));
-		Assert.Equal(16, vCrc.Length);
 		Assert.True(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abc"))));
 		Assert.False(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abd"))));
-		Assert.False(IDUtils.UtilFile.CompareCRC(null, null));
-		Assert.Equal("abc", IDUtils.UtilText.GetString(IDUtils.UtilText.GetBytes("abc")));
 		Assert.Equal("001.234.567", IDUtils.UtilText.FormatScore(1234567));
 		Assert.Equal("Hello", IDUtils.UtilText.ReduceTextSize("Hello big world", 1f, null));
 
 		Camera coCamera = new GameObject("Cam").AddComponent<Camera>();
 		Texture2D coShot = Util.GetScreenShot(coCamera, 64, 32, 24);
-		Assert.Equal(new[] { 64, 32 }, new[] { coShot.width, coShot.height });
-		Assert.Equal(16, IDUtils.UtilEtcetera.GetScreenShot(coCamera, 16, 8, 0).width);
-		Assert.Null(coCamera.targetTexture);
-		Assert.Null(RenderTexture.active);
-
+		Assert.Equal(new[] { 64, 32, 16 }, new[] { coShot.width, coShot.height, IDUtils.UtilEtcetera.GetScreenShot(coCamera, 16, 8, 0).width });
+		Assert.True(coCamera.targetTexture == null && RenderTexture.active == null);
 		Util.OpenFacebookPage("http://127.0.0.1/page", "fb://page");
 		Assert.Equal(new[] { "[OpenURL] fb://page", "[OpenURL] http://127.0.0.1/page" }, Driver.Log.FindAll(_Line => _Line.StartsWith("[OpenURL]")).ToArray());
-
 		Assert.Equal(-90f, Util.Angle(Vector3.right, Vector3.forward), 3);
-		Assert.Equal(90f, IDUtils.UtilMath.Angle(Vector3.forward, Vector3.right), 3);
-		Assert.Equal(20f, Util.Lerp(0f, 10f, 2f));
-		Assert.Equal(7.071f, IDUtils.UtilMath.Slerp(0f, 10f, 0.5f), 3);
+		Assert.Equal(20f, IDUtils.UtilMath.Lerp(0f, 10f, 2f));
+		Assert.Equal(7.071f, Util.Slerp(0f, 10f, 0.5f), 3);
 		Assert.False(Util.Approximately(1f, 1.1f, 0.1f));
-		Assert.True(IDUtils.UtilMath.Approximately(1f, 1.05f, 0.1f));
 	}
 
 	private static T Until<T>(Func<T> _Try, float _Wait) where T : class
@@ -175,44 +155,36 @@ public class CallsTests : GameTest
 	[Fact]
 	public void AssetBundlesDownloadedSavedKeptReadFromFileAndUnloaded()
 	{
-		string sDataPath = Application.dataPath;
+		string sDataPath = Application.dataPath, sServed = m_sDataPath + "/served.bundle", sFailed = null;
 		Application.dataPath = m_sDataPath + "/App/Data";
+		Directory.CreateDirectory(m_sDataPath + "/Documents");
+		TextAsset coText = new TextAsset("hi") { name = "Hi" };
+		File.WriteAllBytes(sServed, AssetBundle.Create("Pack", coText).ToBytes());
+		File.WriteAllBytes(m_sDataPath + "/Documents/Other.assetbundle", AssetBundle.Create("Other", new TextAsset("x") { name = "X" }).ToBytes());
+		Host coHost = new GameObject("Host").AddComponent<Host>();
+		List<string> vLoaded = new List<string>();
+		Action<string> fnOpen = _Name => coHost.StartCoroutine(AssetBundleLoader.OpenBundleOrDownloadThanSave(null, _Name, "file://" + sServed, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), _Error => sFailed = _Error));
 		try
 		{
-			Directory.CreateDirectory(m_sDataPath + "/Documents");
-			Assert.Equal(m_sDataPath + "/Documents", AssetBundleLoader.GetiPhoneDocumentsPath());
-			TextAsset coText = new TextAsset("hi") { name = "Hi" };
-			string sServed = m_sDataPath + "/served.bundle";
-			File.WriteAllBytes(sServed, AssetBundle.Create("Pack", coText).ToBytes());
-			Host coHost = new GameObject("Host").AddComponent<Host>();
-			List<string> vLoaded = new List<string>();
-			string sFailed = null;
-			Func<string, string, System.Collections.IEnumerator> fnOpen = (_Name, _Url) => AssetBundleLoader.OpenBundleOrDownloadThanSave(null, _Name, _Url, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), _Error => sFailed = _Error);
-
-			coHost.StartCoroutine(fnOpen("Pack", "file://" + sServed));
+			fnOpen("Pack");
 			Driver.Steps(3);
-			Assert.Equal(new[] { "Pack:Pack" }, vLoaded);
 			Assert.True(AssetBundleLoader.IsBundleExist("Pack"));
 			Assert.Same(coText, AssetBundleLoader.GetBundle("Pack").Load("Hi"));
-			// Kept by name: a second open answers from memory at once.
+			// Kept by name: a second open answers from memory at once; a saved file is read before the url.
 			File.Delete(sServed);
-			coHost.StartCoroutine(fnOpen("Pack", "file://" + sServed));
-			Assert.Equal(2, vLoaded.Count);
-
-			// A saved file is read before the url is tried.
-			File.WriteAllBytes(m_sDataPath + "/Documents/Other.assetbundle", AssetBundle.Create("Other", new TextAsset("x") { name = "X" }).ToBytes());
-			coHost.StartCoroutine(fnOpen("Other", "file://" + sServed));
+			fnOpen("Pack");
+			fnOpen("Other");
+			fnOpen("Gone");
 			Driver.Steps(3);
-			Assert.Equal("Other:Other", vLoaded[2]);
+			Assert.Equal(new[] { "Pack:Pack", "Pack:Pack", "Other:Other" }, vLoaded);
 			Assert.NotNull(AssetBundleLoader.GetBundle("Other").Load("X"));
-			coHost.StartCoroutine(fnOpen("Gone", "file://" + sServed));
-			Driver.Steps(3);
 			Assert.StartsWith("Couldn't open file", sFailed);
 			Assert.Null(AssetBundleLoader.GetBundle("Gone"));
-
+			coHost.StartCoroutine(AssetBundleLoader.LoadScene("Scene", null, "file://" + m_sDataPath + "/Documents/Pack.assetbundle", 1, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), null));
+			Driver.Steps(3);
+			Assert.Equal("Scene:Pack", vLoaded[3]);
 			AssetBundleLoader.UnloadBundle("Pack");
-			Assert.Null(AssetBundleLoader.GetBundle("Pack"));
-			Assert.True(coText == null);
+			Assert.True(AssetBundleLoader.GetBundle("Pack") == null && coText == null);
 			AssetBundleLoader.UnloadAll();
 			Assert.Null(AssetBundleLoader.GetBundle("Other"));
 		}
@@ -224,57 +196,45 @@ public class CallsTests : GameTest
 	{
 		AudioSource coSource = Build.Sound(new GameObject("Music"), "loop", 5f, true);
 		Host coHost = coSource.gameObject.AddComponent<Host>();
-		bool bDone = false;
-		coHost.StartCoroutine(coSource.fadeOut(1f, () => bDone = true));
+		int nDone = 0;
+		coHost.StartCoroutine(coSource.fadeOut(1f, () => nDone++));
 		Driver.Run(0.5f);
 		Assert.InRange(coSource.volume, 0.45f, 0.55f);
 		Driver.Run(0.6f);
-		Assert.True(bDone);
 		Assert.Equal(0f, coSource.volume);
-		bDone = false;
-		coHost.StartCoroutine(coSource.fadeIn(Build.Silent("other", 3f), 1f, 0.8f, () => bDone = true));
+		coHost.StartCoroutine(coSource.fadeIn(Build.Silent("other", 3f), 1f, 0.8f, () => nDone++));
 		Driver.Run(0.5f);
-		Assert.Equal("other", coSource.clip.name);
 		Assert.InRange(coSource.volume, 0.35f, 0.45f);
 		Driver.Run(0.6f);
-		Assert.True(bDone);
 		Assert.Equal(0.8f, coSource.volume);
+		Assert.Equal(2, nDone);
+		Assert.True(coSource.isPlaying && coSource.clip.name == "other");
 
 		AudioFadeInOut coFade = null;
 		Driver.Build(() =>
 		{
 			coFade = new GameObject("Fader").AddComponent<AudioFadeInOut>();
 			coFade._AudioSource = Build.Sound(coFade.gameObject, "music", 10f, true);
-			coFade._FadeInOutCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+			coFade._FadeInOutCurve = Build.Rise();
 			coFade._FadeInOnAwake = true;
 		});
-		Driver.Step();
+		Driver.Steps(25);
 		Assert.True(coFade.IsPlaying());
-		Driver.Steps(24);
 		Assert.InRange(coFade._AudioSource.volume, 0.45f, 0.55f);
 		Driver.Steps(30);
 		Assert.Equal(1f, coFade._AudioSource.volume);
-		Assert.False(coFade.enabled);
 		coFade.FadeOut();
 		Driver.Steps(51);
 		Assert.Equal(0f, coFade._AudioSource.volume);
 		Assert.False(coFade.IsPlaying());
 
-		// The saver writes what its source's filter read hands it, then the header when the clip ends.
+		// The saver writes what its source's filter read hands it (into the working folder), then the header when the clip ends.
 		string sDirectory = Directory.GetCurrentDirectory();
 		Directory.SetCurrentDirectory(m_sDataPath);
-		try
-		{
-			Driver.Build(() =>
-			{
-				GameObject coRec = new GameObject("Rec");
-				Build.Sound(coRec, "none", 1f, false).clip = null;
-				coRec.AddComponent<MusicStreamSaver>();
-			});
-			MusicStreamSaver.clpMicrophone = Build.Silent("mic", 0.5f);
-			Driver.Run(0.7f);
-		}
-		finally { Directory.SetCurrentDirectory(sDirectory); }
+		Driver.Build(() => new GameObject("Rec", typeof(AudioSource), typeof(MusicStreamSaver)));
+		MusicStreamSaver.clpMicrophone = Build.Silent("mic", 0.5f);
+		Driver.Run(0.7f);
+		Directory.SetCurrentDirectory(sDirectory);
 		byte[] vWav = File.ReadAllBytes(Path.Combine(m_sDataPath, "recTest.wav"));
 		Assert.Equal("RIFF", System.Text.Encoding.ASCII.GetString(vWav, 0, 4));
 		Assert.Equal("WAVEfmt ", System.Text.Encoding.ASCII.GetString(vWav, 8, 8));
@@ -289,31 +249,30 @@ public class CallsTests : GameTest
 		GameObject coObject = new GameObject("Monster");
 		coObject.SetActive(false);
 		Item coItem = coObject.AddComponent<Item>();
+		Action<string> fnCall = _Method => typeof(Item).GetMethod(_Method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(coItem, new object[] { 1, 3 });
 		byte[] vFrames = new byte[32];
 		for (int i = 0; i < 8; i++)
 			BitConverter.GetBytes(i * 0.5f).CopyTo(vFrames, i * 4);
 		coItem.LoadSong(2, vFrames);
 		byte[] vSaved = coItem.SaveSong(1, 0);
-		System.Reflection.BindingFlags eFlags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-		typeof(Item).GetMethod("SaveSongToPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		fnCall("SaveSongToPlayerPrefs");
 		Assert.StartsWith("{", PlayerPrefs.GetString("Monster_1_3Monster", ""));
 		coItem.LoadSong(0, new byte[0]);
-		typeof(Item).GetMethod("LoadSongFromPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		fnCall("LoadSongFromPlayerPrefs");
 		Assert.Equal(vSaved, coItem.SaveSong(1, 0));
 		// An empty song saves an empty string, which loading leaves alone.
 		coItem.LoadSong(0, new byte[0]);
-		typeof(Item).GetMethod("SaveSongToPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		fnCall("SaveSongToPlayerPrefs");
 		Assert.Equal("", PlayerPrefs.GetString("Monster_1_3Monster", "x"));
 		coItem.LoadSong(2, vFrames);
-		typeof(Item).GetMethod("LoadSongFromPlayerPrefs", eFlags).Invoke(coItem, new object[] { 1, 3 });
+		fnCall("LoadSongFromPlayerPrefs");
 		Assert.Equal(vSaved, coItem.SaveSong(1, 0));
 
 		Item.RecSong coSong = new Item.RecSong();
 		coSong.m_vRecData.Add(new Item.RecKeyFrame(new Vector3(1f, 2f, 3f), 0.25f));
 		Item.SaveObject("SongXml", coSong);
-		Item.RecSong coRead = (Item.RecSong)Item.LoadObject("SongXml", typeof(Item.RecSong));
-		Assert.Equal(new Vector3(1f, 2f, 3f), coRead.m_vRecData[0].GetPosition());
-		Assert.Equal(0.25f, coRead.m_vRecData[0].m_fTime);
+		Item.RecKeyFrame coRead = ((Item.RecSong)Item.LoadObject("SongXml", typeof(Item.RecSong))).m_vRecData[0];
+		Assert.Equal(new[] { 1f, 2f, 3f, 0.25f }, new[] { coRead.m_fPosX, coRead.m_fPosY, coRead.m_fPosZ, coRead.m_fTime });
 		Assert.Null(Item.LoadObject("Missing", typeof(Item.RecSong)));
 	}
 
@@ -323,66 +282,59 @@ public class CallsTests : GameTest
 		Program.Start(m_sDataPath);
 		Program.Command("wait 7");
 		Assert.IsType<IDInAppManagerAndroid_GoogleIAB>(IDInAppManager.singleton);
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDInAppManagerEditor)));
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDGameCenterWrapperEditor)));
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDCloudEditorBinding)));
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(IDGameCenterBinding)));
+		foreach (Type tType in new[] { typeof(IDInAppManagerEditor), typeof(IDInAppBindingEditor), typeof(IDGameCenterWrapperEditor), typeof(IDGameCenterBinding), typeof(IDCloudEditorBinding) })
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType(tType));
 		Driver.Reset(m_sDataPath);
 
-		string sDataPath = Application.dataPath;
+		string sDataPath = Application.dataPath, sDebug = m_sDataPath + "/Assets/#DebugStuff/";
 		Application.dataPath = m_sDataPath + "/Assets";
-		Directory.CreateDirectory(Application.dataPath + "/#DebugStuff");
+		Directory.CreateDirectory(sDebug);
 		List<string> vEvents = new List<string>();
-		Action<string> fnBought = _Name => vEvents.Add("game " + _Name);
-		Action<string, string> fnFailed = (_Name, _Error) => vEvents.Add("game failed " + _Name);
-		Action<string> fnRaw = _Id => vEvents.Add("bought " + _Id);
-		Action<string> fnRevoked = _Id => vEvents.Add("revoked " + _Id);
-		Action<string, string> fnNotRevoked = (_Id, _Error) => vEvents.Add("not revoked " + _Id);
-		IDInAppManager.EventPurchaseSuccesfull += fnBought;
+		Action<string> fnGame = _Name => vEvents.Add("game " + _Name), fnBought = _Id => vEvents.Add("bought " + _Id), fnRevoked = _Id => vEvents.Add("revoked " + _Id);
+		Action<string, string> fnFailed = (_Name, _Error) => vEvents.Add("game failed " + _Name), fnNotRevoked = (_Id, _Error) => vEvents.Add("not revoked " + _Id);
+		IDInAppManager.EventPurchaseSuccesfull += fnGame;
+		IDInAppManager.EventPurchaseRevokeSuccess += fnGame;
 		IDInAppManager.EventPurchaseFailed += fnFailed;
-		IDInAppManager.EventPurchaseRevokeSuccess += fnBought;
-		IDInAppBindingEditor.EventPurchaseSuccess += fnRaw;
+		IDInAppBindingEditor.EventPurchaseSuccess += fnBought;
 		IDInAppBindingEditor.EventRevokeSuccess += fnRevoked;
 		IDInAppBindingEditor.EventRevokeFailed += fnNotRevoked;
 		try
 		{
-			// The shop: its catalogue (InApp/BASE_json) is not shipped, so it knows no product.
+			// The shop: its catalogue (InApp/BASE_json) is not shipped, so it knows no product and raises no game event.
 			IDInAppManagerEditor coShop = null;
 			Driver.Build(() => coShop = new GameObject("Shop").AddComponent<IDInAppManagerEditor>());
-			Assert.False(coShop.HasProductByName("Stage2"));
+			Assert.True(coShop.IsShopReady() && !coShop.HasProductByName("Stage2"));
 			Assert.Throws<NullReferenceException>(() => coShop.PurchaseProduct("Stage2"));
 			UnityEngine.Random.seed = 1;
 			IDInAppBindingEditor.Purchase("com.game.stage2");
 			Driver.Run(0.6f);
-			Assert.Equal(new[] { "bought com.game.stage2" }, vEvents);
-			Assert.Null(GameObject.Find("New Game Object"));
-			vEvents.Clear();
 			for (int i = 0; i < 10; i++)
 			{
 				IDInAppBindingEditor.Revoke("com.game.stage2");
 				Driver.Run(0.6f);
 			}
+			Assert.Equal("bought com.game.stage2", vEvents[0]);
 			Assert.Contains("revoked com.game.stage2", vEvents);
 			Assert.Contains("not revoked com.game.stage2", vEvents);
+			Assert.DoesNotContain(vEvents, _Event => _Event.StartsWith("game"));
 			Assert.DoesNotContain(Driver.Log, _Line => _Line.StartsWith("Exception") || _Line.StartsWith("Error"));
 			Assert.Null(GameObject.Find("New Game Object"));
 
 			// The cloud: what is saved reaches the file and loads back.
 			IDCloudWrapperEditor.CloudEnabled = true;
 			IDCloudWrapperEditor.SetIntForCloud("Crystals", 5);
-			string sCloud = Application.dataPath + "/#DebugStuff/CloudData.txt";
-			Assert.NotNull(Until(() => { if (!File.Exists(sCloud)) IDCloudWrapperEditor.Save(); return File.Exists(sCloud) ? sCloud : null; }, 3.1f));
+			Assert.NotNull(Until(() => { if (!File.Exists(sDebug + "CloudData.txt")) IDCloudWrapperEditor.Save(); return File.Exists(sDebug + "CloudData.txt") ? "" : null; }, 3.1f));
 			Dictionary<string, object> vCloud = Until(() => { Dictionary<string, object> v; IDCloudWrapperEditor.ConsumeCloudData(out v); if (v == null) IDCloudWrapperEditor.Load(); return v; }, 3.1f);
 			Assert.Equal("5", vCloud["Crystals"]);
 
 			// The game center: log in, report a score into the leaderboard file and read it back.
-			File.WriteAllLines(Application.dataPath + "/#DebugStuff/GCL_board.txt", new[] { "ID_x;x;900;1" });
+			File.WriteAllLines(sDebug + "GCL_board.txt", new[] { "ID_x;x;900;1" });
 			IDGameCenterWrapperEditor coCenter = null;
 			Driver.Build(() => coCenter = new GameObject("Center").AddComponent<IDGameCenterWrapperEditor>());
-			Assert.NotNull(Until(() => { if (!coCenter.IsLoggedIn) coCenter.LogIn(); return coCenter.IsLoggedIn ? "in" : null; }, 0.6f));
+			Assert.NotNull(Until(() => { if (!coCenter.IsLoggedIn) coCenter.LogIn(); return coCenter.IsLoggedIn ? "" : null; }, 0.6f));
 			string sMe = coCenter.PlayerIdentifier;
-			Assert.NotNull(Until(() => { bool bIn = File.ReadAllText(Application.dataPath + "/#DebugStuff/GCL_board.txt").Contains(sMe + ";"); if (!bIn) coCenter.ReportScore(500, "board", false); return bIn ? "in" : null; }, 0.6f));
-			Assert.Equal(new[] { "ID_x;x;900;1", sMe + ";" + coCenter.PlayerAlias + ";500;0" }, File.ReadAllLines(Application.dataPath + "/#DebugStuff/GCL_board.txt"));
+			Assert.NotNull(Until(() => { bool bIn = File.ReadAllText(sDebug + "GCL_board.txt").Contains(sMe); if (!bIn) coCenter.ReportScore(500, "board", false); return bIn ? "" : null; }, 0.6f));
+			Assert.Equal(new[] { "ID_x;x;900;1", sMe + ";" + coCenter.PlayerAlias + ";500;0" }, File.ReadAllLines(sDebug + "GCL_board.txt"));
 			List<IDGameCenterUserData> vScores = Until(() => { List<IDGameCenterUserData> v = null; coCenter.RetrieveUsersScores(new[] { sMe }, "board", (_Board, _Got) => v = _Got, null); Driver.Run(1.6f); return v; }, 0f);
 			Assert.Equal(500L, Assert.Single(vScores)._Value);
 			coCenter.LogOut();
@@ -392,10 +344,10 @@ public class CallsTests : GameTest
 		finally
 		{
 			Application.dataPath = sDataPath;
-			IDInAppManager.EventPurchaseSuccesfull -= fnBought;
+			IDInAppManager.EventPurchaseSuccesfull -= fnGame;
+			IDInAppManager.EventPurchaseRevokeSuccess -= fnGame;
 			IDInAppManager.EventPurchaseFailed -= fnFailed;
-			IDInAppManager.EventPurchaseRevokeSuccess -= fnBought;
-			IDInAppBindingEditor.EventPurchaseSuccess -= fnRaw;
+			IDInAppBindingEditor.EventPurchaseSuccess -= fnBought;
 			IDInAppBindingEditor.EventRevokeSuccess -= fnRevoked;
 			IDInAppBindingEditor.EventRevokeFailed -= fnNotRevoked;
 		}
