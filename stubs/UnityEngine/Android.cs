@@ -18,7 +18,6 @@ namespace UnityEngine
 		public T Call<T>(string _Method, params object[] _Args) { return Answer<T>(m_sClassName + "." + _Method + "()"); }
 		public T Get<T>(string _Field) { return Answer<T>(m_sClassName + "." + _Field); }
 		public T GetStatic<T>(string _Field) { return Answer<T>(m_sClassName + "." + _Field); }
-		public void CallStatic(string _Method, params object[] _Args) { CallStatic<object>(_Method, _Args); }
 		public T CallStatic<T>(string _Method, params object[] _Args) { return Answer<T>(m_sClassName + "." + _Method + "()"); }
 
 		// The device: what each known member gives.

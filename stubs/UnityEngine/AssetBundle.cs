@@ -56,8 +56,6 @@ namespace UnityEngine
 			return new AssetBundle(coRegistered.name, nID, coRegistered.m_vAssets);
 		}
 
-		public Object mainAsset { get { return m_bUnloaded || m_vAssets.Length == 0 ? null : m_vAssets[0]; } }
-
 		public bool Contains(string _Name) { return Load(_Name) != null; }
 
 		public Object Load(string _Name) { return Load(_Name, typeof(Object)); }
@@ -69,17 +67,6 @@ namespace UnityEngine
 				if (coAsset != null && coAsset.name == _Name && _Type.IsInstanceOfType(coAsset))
 					return coAsset;
 			return null;
-		}
-
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
-		public Object[] LoadAll(Type _Type)
-		{
-			List<Object> vFound = new List<Object>();
-			if (!m_bUnloaded)
-				foreach (Object coAsset in m_vAssets)
-					if (coAsset != null && _Type.IsInstanceOfType(coAsset))
-						vFound.Add(coAsset);
-			return vFound.ToArray();
 		}
 
 		// Frees the bundle; with true the assets loaded from it are destroyed too.

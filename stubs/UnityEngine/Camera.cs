@@ -12,8 +12,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
 		private float m_fAspect = -1f;
 

@@ -96,7 +96,6 @@ namespace UnityEngine
 			IEnumerator coRoutine = Driver.Invoke(this, _Method, _Value, true) as IEnumerator;
 			return coRoutine == null ? null : StartRoutine(coRoutine, _Method);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator _Routine) { return StartRoutine(_Routine, null); }
 
 		internal Coroutine StartRoutine(IEnumerator _Routine, string _Method)
 		{
@@ -110,19 +109,6 @@ namespace UnityEngine
 			return coCoroutine;
 		}
 
-		public void StopCoroutine(string _Method)
-		{
-			foreach (Coroutine coCoroutine in m_vCoroutines)
-				if (coCoroutine.m_sMethod == _Method)
-					coCoroutine.m_bDone = true;
-		}
-		public void StopCoroutine(IEnumerator _Routine)
-		{
-			foreach (Coroutine coCoroutine in m_vCoroutines)
-				if (coCoroutine.m_Routine == _Routine)
-					coCoroutine.m_bDone = true;
-		}
-		public void StopCoroutine(Coroutine _Coroutine) { if (_Coroutine != null) _Coroutine.m_bDone = true; }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine coCoroutine in m_vCoroutines)
@@ -131,11 +117,6 @@ namespace UnityEngine
 
 		// INVOKE.
 		public void Invoke(string _Method, float _Delay) { m_vInvokes.Add(new KeyValuePair<string, float>(_Method, Time.time + _Delay)); }
-		public void InvokeRepeating(string _Method, float _Delay, float _Rate)
-		{
-			m_vRepeats[_Method] = _Rate;
-			Invoke(_Method, _Delay);
-		}
 		public void CancelInvoke() { m_vInvokes.Clear(); m_vRepeats.Clear(); }
 		public void CancelInvoke(string _Method)
 		{

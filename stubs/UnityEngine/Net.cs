@@ -183,7 +183,6 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string _Url, int _Version) { return new WWW(_Url); }
 
 		public static string EscapeURL(string _Text) { return HttpUtility.UrlEncode(_Text, Encoding.UTF8); }
-		public static string UnEscapeURL(string _Text) { return HttpUtility.UrlDecode(_Text, Encoding.UTF8); }
 	}
 
 	public sealed class WWWForm
@@ -194,12 +193,6 @@ namespace UnityEngine
 
 		public void AddField(string _FieldName, string _Value) { m_vFields.Add(new KeyValuePair<string, string>(_FieldName, _Value ?? "")); }
 		public void AddField(string _FieldName, int _Value) { AddField(_FieldName, _Value.ToString()); }
-		public void AddBinaryData(string _FieldName, byte[] _Contents) { AddBinaryData(_FieldName, _Contents, null, null); }
-		public void AddBinaryData(string _FieldName, byte[] _Contents, string _FileName) { AddBinaryData(_FieldName, _Contents, _FileName, null); }
-		public void AddBinaryData(string _FieldName, byte[] _Contents, string _FileName, string _MimeType)
-		{
-			m_vFiles.Add(Tuple.Create(_FieldName, _Contents ?? new byte[0], _FileName ?? _FieldName + ".dat", _MimeType ?? "application/octet-stream"));
-		}
 
 		public Dictionary<string, string> headers
 		{

@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return m_sName; } set { m_sName = value; } }
 
-		public int GetInstanceID() { return m_nInstanceID; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object _Other) { return ReferenceEquals(this, _Other) || (_Other == null && m_bDestroyed); }
 		public override int GetHashCode() { return m_nInstanceID; }

@@ -58,7 +58,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		// Stores each value under its property name; unset colours read as white, unset scales as one.
 		public Color GetColor(string _Name) { Color vColor; return m_vColors.TryGetValue(_Name, out vColor) ? vColor : Color.white; }
@@ -67,17 +66,9 @@ namespace UnityEngine
 		public void SetTexture(string _Name, Texture _Texture) { m_vTextures[_Name] = _Texture; }
 		public Vector2 GetTextureOffset(string _Name) { Vector2 vOffset; return m_vOffsets.TryGetValue(_Name, out vOffset) ? vOffset : Vector2.zero; }
 		public void SetTextureOffset(string _Name, Vector2 _Offset) { m_vOffsets[_Name] = _Offset; }
-		public Vector2 GetTextureScale(string _Name) { Vector2 vScale; return m_vScales.TryGetValue(_Name, out vScale) ? vScale : Vector2.one; }
-		public void SetTextureScale(string _Name, Vector2 _Scale) { m_vScales[_Name] = _Scale; }
 		public float GetFloat(string _Name) { float fValue; return m_vFloats.TryGetValue(_Name, out fValue) ? fValue : 0f; }
 		public void SetFloat(string _Name, float _Value) { m_vFloats[_Name] = _Value; }
 
-		// A property exists once it is set; every shader here has _Color and _MainTex.
-		public bool HasProperty(string _Name)
-		{
-			return _Name == "_Color" || _Name == "_MainTex" || m_vColors.ContainsKey(_Name) || m_vTextures.ContainsKey(_Name)
-				|| m_vOffsets.ContainsKey(_Name) || m_vScales.ContainsKey(_Name) || m_vFloats.ContainsKey(_Name);
-		}
 	}
 
 	// RENDERERS.
@@ -87,14 +78,10 @@ namespace UnityEngine
 		private Material m_SharedMaterial;
 		[NonSerialized] private Material m_InstanceMaterial;
 
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 		public int sortingLayerID;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public bool enabled { get { return m_bEnabled; } set { m_bEnabled = value; } }
-		public bool isVisible { get { return m_bEnabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
 		// The first read copies the shared material into this renderer's own instance, which then
@@ -188,7 +175,6 @@ namespace UnityEngine
 		public Vector3[] normals { get { return Dup(m_vNormals); } set { m_vNormals = Dup(value); } }
 		public Vector2[] uv { get { return Dup(m_vUV); } set { m_vUV = Dup(value); } }
 		public Vector2[] uv1 { get { return Dup(m_vUV2); } set { m_vUV2 = Dup(value); } }
-		public Vector2[] uv2 { get { return Dup(m_vUV2); } set { m_vUV2 = Dup(value); } }
 		public Color[] colors { get { return Dup(m_vColors); } set { m_vColors = Dup(value); } }
 		public int vertexCount { get { return m_vVertices.Length; } }
 		public Bounds bounds { get { return m_vBounds; } set { m_vBounds = value; } }
@@ -227,8 +213,6 @@ namespace UnityEngine
 			}
 			m_vSubMeshes[_SubMesh] = Dup(_Triangles);
 		}
-
-		public int[] GetTriangles(int _SubMesh) { return _SubMesh >= 0 && _SubMesh < m_vSubMeshes.Count ? Dup(m_vSubMeshes[_SubMesh]) : new int[0]; }
 
 		public void Clear()
 		{
@@ -288,12 +272,7 @@ namespace UnityEngine
 		public string text { get { return m_sText; } set { m_sText = value; } }
 		public Color color { get { return m_vColor; } set { m_vColor = value; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
-		public float characterSize { get { return m_fCharacterSize; } set { m_fCharacterSize = value; } }
-		public int fontSize { get { return m_nFontSize; } set { m_nFontSize = value; } }
-		public float lineSpacing { get { return m_fLineSpacing; } set { m_fLineSpacing = value; } }
-		public float offsetZ { get { return m_fOffsetZ; } set { m_fOffsetZ = value; } }
 		public TextAnchor anchor { get { return m_eAnchor; } set { m_eAnchor = value; } }
-		public TextAlignment alignment { get { return m_eAlignment; } set { m_eAlignment = value; } }
 	}
 
 	public struct CharacterInfo
@@ -315,7 +294,6 @@ namespace UnityEngine
 
 		public CharacterInfo[] characterInfo { get { return m_vCharacterInfo; } set { m_vCharacterInfo = value ?? new CharacterInfo[0]; } }
 
-		public bool HasCharacter(char _Char) { return Array.Exists(m_vCharacterInfo, i => i.index == _Char); }
 	}
 
 	// GUI.
@@ -379,11 +357,7 @@ namespace UnityEngine
 		// Drawing does nothing here.
 		public static void DrawLine(Vector3 _From, Vector3 _To) { }
 		public static void DrawSphere(Vector3 _Center, float _Radius) { }
-		public static void DrawWireSphere(Vector3 _Center, float _Radius) { }
-		public static void DrawCube(Vector3 _Center, Vector3 _Size) { }
-		public static void DrawWireCube(Vector3 _Center, Vector3 _Size) { }
 		public static void DrawRay(Vector3 _From, Vector3 _Direction) { }
-		public static void DrawIcon(Vector3 _Center, string _Name) { }
 	}
 
 	// PARTICLES.
@@ -395,14 +369,7 @@ namespace UnityEngine
 		public bool emit = true;
 		public float minEmission = 50f;
 		public float maxEmission = 100f;
-		public float minEnergy = 3f;
-		public float maxEnergy = 5f;
-		public float minSize = 0.1f;
-		public float maxSize = 0.1f;
 		public Vector3 worldVelocity;
-		public Vector3 localVelocity;
-		public Vector3 rndVelocity;
-		public bool useWorldSpace = true;
 
 		public bool enabled { get { return m_bEnabled; } set { m_bEnabled = value; } }
 		public int particleCount { get { return m_nParticleCount; } }
@@ -410,7 +377,6 @@ namespace UnityEngine
 		// Counts the particles that would be emitted; Emit() takes a count between min and max emission.
 		public void Emit() { Emit(Mathf.RoundToInt(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int _Count) { if (_Count > 0) m_nParticleCount += _Count; }
-		public void ClearParticles() { m_nParticleCount = 0; }
 	}
 
 	public sealed class ParticleSystem : Component
@@ -422,13 +388,8 @@ namespace UnityEngine
 		public bool loop = true;
 		public bool playOnAwake = true;
 		public float duration = 5f;
-		public Color startColor = Color.white;
-		public float startSize = 1f;
-		public float startLifetime = 5f;
-		public float startSpeed = 5f;
 
 		public bool isPlaying { get { return m_bPlaying; } }
-		public bool isStopped { get { return !m_bPlaying; } }
 		public int particleCount { get { return m_nParticleCount; } }
 
 		public void Play() { m_bPlaying = true; }

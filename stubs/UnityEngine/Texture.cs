@@ -15,9 +15,7 @@ namespace UnityEngine
 		protected int m_nWidth;
 		protected int m_nHeight;
 
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public int anisoLevel = 1;
 
 		protected Texture() { }
 
@@ -47,15 +45,7 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get { return m_eFormat; } }
-		public int mipmapCount { get { return m_bMipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(m_nWidth, m_nHeight)), 2)) : 1; } }
 
-		// PIXELS: row 0 is the bottom one; reads outside wrap or clamp as the wrap mode says.
-		public Color GetPixel(int _X, int _Y)
-		{
-			if (m_nWidth == 0 || m_nHeight == 0)
-				return Color.clear;
-			return m_vPixels[Wrap(_Y, m_nHeight) * m_nWidth + Wrap(_X, m_nWidth)];
-		}
 		private int Wrap(int _Value, int _Size)
 		{
 			if (wrapMode == TextureWrapMode.Clamp)
@@ -67,7 +57,6 @@ namespace UnityEngine
 			if (_X >= 0 && _Y >= 0 && _X < m_nWidth && _Y < m_nHeight)
 				m_vPixels[_Y * m_nWidth + _X] = _Color;
 		}
-		public Color[] GetPixels() { return (Color[])m_vPixels.Clone(); }
 		public void SetPixels(Color[] _Colors)
 		{
 			if (_Colors == null || _Colors.Length != m_vPixels.Length)
@@ -80,14 +69,6 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool _UpdateMipmaps) { }
 		public void Apply(bool _UpdateMipmaps, bool _MakeNoLongerReadable) { }
-
-		public bool Resize(int _Width, int _Height) { Allocate(_Width, _Height); return true; }
-		public bool Resize(int _Width, int _Height, TextureFormat _Format, bool _Mipmap)
-		{
-			m_eFormat = _Format;
-			m_bMipmap = _Mipmap;
-			return Resize(_Width, _Height);
-		}
 
 		// Decodes PNG bytes into this texture, which takes their size; anything else is refused.
 		public bool LoadImage(byte[] _Data)

@@ -53,14 +53,11 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(m_qLocalRotation) * (vPoint - m_vLocalPosition), m_vLocalScale);
 		}
 		public Vector3 TransformDirection(Vector3 _Direction) { return rotation * _Direction; }
-		public Vector3 InverseTransformDirection(Vector3 _Direction) { return Quaternion.Inverse(rotation) * _Direction; }
 		internal static Vector3 Divide(Vector3 _A, Vector3 _B)
 		{
 			return new Vector3(_B.x == 0 ? 0 : _A.x / _B.x, _B.y == 0 ? 0 : _A.y / _B.y, _B.z == 0 ? 0 : _A.z / _B.z);
 		}
 
-		public void Translate(Vector3 _Offset) { Translate(_Offset, Space.Self); }
-		public void Translate(Vector3 _Offset, Space _Space) { position += _Space == Space.Self ? TransformDirection(_Offset) : _Offset; }
 		public void Rotate(Vector3 _Euler) { Rotate(_Euler, Space.Self); }
 		public void Rotate(Vector3 _Euler, Space _Space)
 		{
@@ -70,8 +67,6 @@ namespace UnityEngine
 				rotation = Quaternion.Euler(_Euler) * rotation;
 		}
 		public void Rotate(float _X, float _Y, float _Z) { Rotate(new Vector3(_X, _Y, _Z)); }
-		public void LookAt(Vector3 _Target) { rotation = Quaternion.LookRotation(_Target - position, Vector3.up); }
-		public void LookAt(Transform _Target) { LookAt(_Target.position); }
 
 		// HIERARCHY.
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
@@ -96,13 +91,6 @@ namespace UnityEngine
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
 		public int childCount { get { return m_vChildren.Count; } }
 		public Transform GetChild(int _Index) { return m_vChildren[_Index]; }
-		public bool IsChildOf(Transform _Parent)
-		{
-			for (Transform coTransform = this; coTransform != null; coTransform = coTransform.m_Parent)
-				if (coTransform == _Parent)
-					return true;
-			return false;
-		}
 		public Transform Find(string _Path)
 		{
 			Transform coCurrent = this;
