@@ -159,44 +159,11 @@ public static partial class Scenes
 		return Build.Box(coButton, 0.5f, 0.5f, 0);
 	}
 
-	// Crystals, locked until enough play time: each with one chime in a quarter of the master loop.
-	public static void StageCrystals()
-	{
-		GameObject coRoot = Build.Obj("CrystalsManager", null, 0f, -2.2f, -4.6f);
-		CrystalsManager coCrystals = coRoot.AddComponent<CrystalsManager>();
-		coCrystals._AnimVolume = Build.Rise();
-		coCrystals._AllCrystalsCollider = Build.Box(coRoot, 8f, 0.8f, 0);
-		coCrystals._Crystals = new CrystalsManager.CrystalData[4];
-		int nQuarter = (int)(STAGE_LOOP * 44100) / 4;
-		for (int i = 0; i < coCrystals._Crystals.Length; i++)
-		{
-			CrystalsManager.CrystalData coData = new CrystalsManager.CrystalData();
-			coData._Root = Build.Obj("Crystal" + (i + 1), coRoot.transform, -3f + 2f * i, 0f, 0f);
-			coData._Collider = Build.Box(coData._Root, 0.8f, 0.8f, 0);
-			GameObject coChime = Build.Obj("Chime" + (i + 1), null);
-			coChime.AddComponent<AudioSource>().playOnAwake = false;
-			Driver.RegisterResource("_crystals/" + coChime.name, Build.Silent(coChime.name, 1f));
-			CrystalsManager.CrystalSfxData coSfx = new CrystalsManager.CrystalSfxData();
-			coSfx._SampleStart = i * nQuarter;
-			coSfx._SampleEnd = (i + 1) * nQuarter - 1;
-			coSfx._CrystalSound = Driver.MakePrefab(coChime);
-			coData._CrystalSfxData = new CrystalsManager.CrystalSfxData[] { coSfx };
-			coCrystals._Crystals[i] = coData;
-		}
-	}
+	// Crystals, locked until enough play time (StageUnlocks.cs).
+	public static void StageCrystals() { UnlockCrystals(); }
 
-	// The moonwalk slider with its filters on the listener, locked until enough play time.
-	public static void StageFilters(Camera _Camera)
-	{
-		DialogAudioFilters coFilters = Build.Obj("DialogAudioFilters", null, 0f, -2.6f, -5f).AddComponent<DialogAudioFilters>();
-		coFilters._ButtonSlider = Build.Obj("ButtonSlider", coFilters.transform).transform;
-		coFilters._LowPasFilter = _Camera.gameObject.AddComponent<AudioLowPassFilter>();
-		coFilters._HighPasFilter = _Camera.gameObject.AddComponent<AudioHighPassFilter>();
-		coFilters._AnimLowPasFilter = Build.Rise();
-		coFilters._AnimHighPasFilter = Build.Rise();
-		coFilters._MinDeltaX = -1.5f;
-		coFilters._MaxDeltaX = 1.5f;
-	}
+	// The moonwalk slider with its filters on the listener, locked until enough play time (StageUnlocks.cs).
+	public static void StageFilters(Camera _Camera) { UnlockMoonwalk(_Camera); }
 
 	// The placement hint: a hand and its animation, hidden until the wait is over.
 	public static void StageTutorial()

@@ -46,8 +46,8 @@ public class StageTests : GameTest
 			if (vShown.Count == 0 || vShown[vShown.Count - 1] != FadeScreen.singleton._PercentLoaded.text)
 				vShown.Add(FadeScreen.singleton._PercentLoaded.text);
 		}
-		// Four monsters and four chimes, one of each a frame.
-		Assert.Equal(new[] { "0%", "12%", "38%", "62%", "88%", "100%" }, vShown);
+		// Four monsters and eight chimes (two a crystal), one of each a frame.
+		Assert.Equal(new[] { "0%", "8%", "25%", "42%", "58%", "67%", "75%", "83%", "92%", "100%" }, vShown);
 		Assert.False(GameInput.IsActive);
 		Assert.Equal(5f, Monster("Bass").transform.position.y);
 
