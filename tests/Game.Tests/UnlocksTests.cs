@@ -7,12 +7,13 @@ using Xunit;
 // builder, from the start), and the older slider LowHiPasFilter in a test's own scene.
 public class UnlocksTests : GameTest
 {
-	// Stage 1 from the start with the given play time and crystals flag; returns when the fade ends.
-	private void StartStage(float _PlayedTime, int _CrystalsEnabled)
+	// Stage 1 from the start with the given play time and unlock flags; returns when the fade ends.
+	private void StartStage(float _PlayedTime, int _CrystalsEnabled, int _MoonwalkEnabled = 0)
 	{
 		Program.Start(m_sDataPath);
 		PlayerPrefs.SetFloat("PlayedTime", _PlayedTime);
 		PlayerPrefs.SetInt("CrystalsEnabled", _CrystalsEnabled);
+		PlayerPrefs.SetInt("MoonwalkEnabled", _MoonwalkEnabled);
 		Program.Command("wait 7");
 		Program.Command("tap ButtonStage1");
 		while (!GameInput.IsActive)
@@ -54,20 +55,23 @@ public class UnlocksTests : GameTest
 		Assert.Single(vPlaying);
 		Assert.Equal("Chime2b", vPlaying[0].clip.name);
 		Assert.Equal(0.5f, vPlaying[0].volume);
-		Assert.True(Glow(2).activeSelf);
+		// The glow fades along its curve, 0.1 s of 0.5 s in.
+		Assert.Equal(0.8f, Glow(2).GetComponent<MeshFilter>().mesh.colors[0].a, 3);
 		Program.Command("wait 1");
 		Assert.False(Glow(2).activeSelf);
 		Assert.Empty(Chimes(true));
 	}
 
 	[Fact]
-	public void SlideOverCrystalsPlaysAtMostMaxLouderWithMonstersOnStage()
+	public void OnceUnlockedSlideOverCrystalsPlaysAtMostMaxLouderWithMonstersOnStage()
 	{
-		// Unlocked before: no show, no note.
-		StartStage(60f, 1);
+		// Both unlocked before: no show, no notes, the slider is there at once.
+		StartStage(60f, 1, 1);
+		Assert.NotNull(GameObject.Find("DialogAudioFilters"));
 		Program.Command("wait 3");
 		Assert.Empty(Chimes(false));
 		Assert.False(DialogManager.singleton.IsDialogVisible("DialogCristal"));
+		Assert.False(DialogManager.singleton.IsDialogVisible("DialogMoonwalk"));
 		Program.Command("down Drums(Clone)");
 		Program.Command("move Slot1");
 		Program.Command("up");
