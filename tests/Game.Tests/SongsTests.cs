@@ -123,6 +123,8 @@ public class SongsTests : GameTest
 	{
 		StartStage();
 		RecordTake("Short");
+		// The slot just saved stays loaded: it replays without reading its file.
+		File.Delete(Path.Combine(Application.persistentDataPath, "Song_2_0.dat"));
 		Program.Command("tap BtnClose");
 		Program.Command("tap 2.BtnFolder");
 		Program.Command("wait 1");
@@ -207,6 +209,27 @@ public class SongsTests : GameTest
 		Assert.Contains("[Alert] Error!: Unable to save song! [OK]", Driver.Log);
 		Assert.Equal(0f, PlayerPrefs.GetFloat("SongLength_2_0", -1f));
 		Assert.Equal("scene: Game_music01 | dialogs: DialogSongSelector, DialogStageMenu", Program.Command("button OK"));
+		Clean();
+	}
+
+	[Fact]
+	public void ShortSongFileFailsToLoadWithTheAlert()
+	{
+		Program.Start(m_sDataPath);
+		Program.Command("wait 7");
+		PlayerPrefs.SetString("SongName_2_0", "Cut");
+		PlayerPrefs.SetFloat("SongLength_2_0", 5f);
+		File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "Song_2_0.dat"), BitConverter.GetBytes(3));
+		EnterStage();
+		Program.Command("tap 2.BtnFolder");
+		Program.Command("wait 1");
+		Program.Command("tap ButtonPlay");
+		Program.Command("wait 1");
+		Assert.Contains("[Alert] Error!: Unable to load song! [OK]", Driver.Log);
+		Assert.False(SongsManager.singleton.IsPlayingRecordedSong);
+		Assert.False(Open("DialogNowPlaying"));
+		Assert.True(Open("DialogSongSelector"));
+		Assert.True(GameInput.IsActive);
 		Clean();
 	}
 }
