@@ -62,9 +62,7 @@ namespace UnityEngine
 		public AnimationClip() { }
 
 		public float length { get { return m_fLength; } set { m_fLength = Mathf.Max(0f, value); } }
-		public float frameRate { get { return m_fFrameRate; } set { m_fFrameRate = value; } }
 		public WrapMode wrapMode { get { return m_eWrapMode; } set { m_eWrapMode = value; } }
-		public bool legacy { get { return m_bLegacy; } set { m_bLegacy = value; } }
 
 		public AnimationEvent[] events
 		{
@@ -204,14 +202,6 @@ namespace UnityEngine
 			if (m_vStates != null)
 				m_vStates.RemoveAll(s => s.name == _Name);
 		}
-
-		public AnimationClip GetClip(string _Name)
-		{
-			AnimationState coState = this[_Name];
-			return coState == null ? null : coState.clip;
-		}
-
-		public int GetClipCount() { return States.Count; }
 
 		public AnimationState this[string _Name] { get { return FindState(States, _Name); } }
 

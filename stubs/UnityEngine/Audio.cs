@@ -16,7 +16,6 @@ namespace UnityEngine
 		public int samples { get { return m_nSamples; } }
 		public int channels { get { return m_nChannels; } }
 		public int frequency { get { return m_nFrequency; } }
-		public bool isReadyToPlay { get { return true; } }
 
 		// Makes a silent clip of the given size.
 		public static AudioClip Create(string _Name, int _LengthSamples, int _Channels, int _Frequency, bool _3D, bool _Stream)
@@ -29,14 +28,6 @@ namespace UnityEngine
 			return coClip;
 		}
 
-		// The clip is silent, so the samples read are zeros.
-		public bool GetData(float[] _Data, int _OffsetSamples)
-		{
-			if (_Data == null)
-				return false;
-			Array.Clear(_Data, 0, _Data.Length);
-			return true;
-		}
 	}
 
 	public class AudioSource : Behaviour
@@ -71,7 +62,6 @@ namespace UnityEngine
 		public float volume { get { return m_fVolume; } set { m_fVolume = Mathf.Clamp01(value); } }
 		public float pitch { get { return m_fPitch; } set { m_fPitch = Mathf.Clamp(value, -3f, 3f); } }
 		public bool loop { get { return m_bLoop; } set { m_bLoop = value; } }
-		public bool mute { get { return m_bMute; } set { m_bMute = value; } }
 		public bool playOnAwake { get { return m_bPlayOnAwake; } set { m_bPlayOnAwake = value; } }
 		public int priority { get { return m_nPriority; } set { m_nPriority = Mathf.Clamp(value, 0, 256); } }
 		public bool isPlaying { get { return m_bPlaying && !m_bPaused; } }
@@ -110,10 +100,6 @@ namespace UnityEngine
 			// The delay counts samples at 44100 Hz.
 			m_dDelay = _DelaySamples / 44100.0;
 		}
-
-		// One-shots are fire and forget: nothing is mixed, so nothing is kept.
-		public void PlayOneShot(AudioClip _Clip) { }
-		public void PlayOneShot(AudioClip _Clip, float _VolumeScale) { }
 
 		public void Pause() { if (m_bPlaying) m_bPaused = true; }
 
@@ -224,12 +210,10 @@ namespace UnityEngine
 	public sealed class AudioLowPassFilter : Behaviour
 	{
 		public float cutoffFrequency = 5000f;
-		public float lowpassResonaceQ = 1f;
 	}
 
 	public sealed class AudioHighPassFilter : Behaviour
 	{
 		public float cutoffFrequency = 5000f;
-		public float highpassResonaceQ = 1f;
 	}
 }

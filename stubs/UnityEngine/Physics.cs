@@ -12,13 +12,6 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
-	}
-
-	public class Rigidbody : Component
-	{
-		public bool isKinematic;
-		public bool useGravity = true;
 	}
 
 	public class Collider : Component

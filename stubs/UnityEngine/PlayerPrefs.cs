@@ -69,7 +69,6 @@ namespace UnityEngine
 		}
 		public static bool HasKey(string _Key) { return Values.ContainsKey(_Key); }
 		public static void DeleteKey(string _Key) { Values.Remove(_Key); }
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
 		{
