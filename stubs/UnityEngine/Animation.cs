@@ -54,9 +54,7 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		private float m_fLength;
-		private float m_fFrameRate = 60f;
 		private WrapMode m_eWrapMode = WrapMode.Default;
-		private bool m_bLegacy = true;
 		private List<AnimationEvent> m_vEvents = new List<AnimationEvent>();
 
 		public AnimationClip() { }

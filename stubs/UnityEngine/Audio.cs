@@ -36,7 +36,6 @@ namespace UnityEngine
 		private float m_fVolume = 1f;
 		private float m_fPitch = 1f;
 		private bool m_bLoop;
-		private bool m_bMute;
 		private bool m_bPlayOnAwake = true;
 		private int m_nPriority = 128;
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 
 	// SHADER.
 	public sealed class Shader : Object
@@ -262,17 +260,10 @@ namespace UnityEngine
 		private string m_sText = "";
 		private Color m_vColor = Color.white;
 		private Font m_Font;
-		private float m_fCharacterSize = 1f;
-		private int m_nFontSize;
-		private float m_fLineSpacing = 1f;
-		private float m_fOffsetZ;
-		private TextAnchor m_eAnchor = TextAnchor.UpperLeft;
-		private TextAlignment m_eAlignment = TextAlignment.Left;
 
 		public string text { get { return m_sText; } set { m_sText = value; } }
 		public Color color { get { return m_vColor; } set { m_vColor = value; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
-		public TextAnchor anchor { get { return m_eAnchor; } set { m_eAnchor = value; } }
 	}
 
 	public struct CharacterInfo
