@@ -188,8 +188,6 @@ namespace UnityEngine
 	public sealed class WWWForm
 	{
 		private List<KeyValuePair<string, string>> m_vFields = new List<KeyValuePair<string, string>>();
-		private List<Tuple<string, byte[], string, string>> m_vFiles = new List<Tuple<string, byte[], string, string>>();
-		private string m_sBoundary = "----StandInBoundary" + Guid.NewGuid().ToString("N");
 
 		public void AddField(string _FieldName, string _Value) { m_vFields.Add(new KeyValuePair<string, string>(_FieldName, _Value ?? "")); }
 		public void AddField(string _FieldName, int _Value) { AddField(_FieldName, _Value.ToString()); }
@@ -199,45 +197,25 @@ namespace UnityEngine
 			get
 			{
 				Dictionary<string, string> vHeaders = new Dictionary<string, string>();
-				vHeaders["Content-Type"] = m_vFiles.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + m_sBoundary + "\"";
+				vHeaders["Content-Type"] = "application/x-www-form-urlencoded";
 				return vHeaders;
 			}
 		}
 
-		// Fields url-encoded, or multipart once binary data is added.
+		// The fields, url-encoded.
 		public byte[] data
 		{
 			get
 			{
-				if (m_vFiles.Count == 0)
-				{
-					StringBuilder coText = new StringBuilder();
-					foreach (KeyValuePair<string, string> pField in m_vFields)
-					{
-						if (coText.Length > 0)
-							coText.Append('&');
-						coText.Append(WWW.EscapeURL(pField.Key)).Append('=').Append(WWW.EscapeURL(pField.Value));
-					}
-					return Encoding.UTF8.GetBytes(coText.ToString());
-				}
-				MemoryStream coStream = new MemoryStream();
+				StringBuilder coText = new StringBuilder();
 				foreach (KeyValuePair<string, string> pField in m_vFields)
-					Write(coStream, "--" + m_sBoundary + "\r\nContent-Disposition: form-data; name=\"" + pField.Key + "\"\r\nContent-Type: text/plain; charset=\"utf-8\"\r\n\r\n" + pField.Value + "\r\n");
-				foreach (Tuple<string, byte[], string, string> tFile in m_vFiles)
 				{
-					Write(coStream, "--" + m_sBoundary + "\r\nContent-Disposition: form-data; name=\"" + tFile.Item1 + "\"; filename=\"" + tFile.Item3 + "\"\r\nContent-Type: " + tFile.Item4 + "\r\n\r\n");
-					coStream.Write(tFile.Item2, 0, tFile.Item2.Length);
-					Write(coStream, "\r\n");
+					if (coText.Length > 0)
+						coText.Append('&');
+					coText.Append(WWW.EscapeURL(pField.Key)).Append('=').Append(WWW.EscapeURL(pField.Value));
 				}
-				Write(coStream, "--" + m_sBoundary + "--\r\n");
-				return coStream.ToArray();
+				return Encoding.UTF8.GetBytes(coText.ToString());
 			}
-		}
-
-		private static void Write(MemoryStream _Stream, string _Text)
-		{
-			byte[] vBytes = Encoding.UTF8.GetBytes(_Text);
-			_Stream.Write(vBytes, 0, vBytes.Length);
 		}
 	}
 }
