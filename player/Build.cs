@@ -114,6 +114,18 @@ public static class Build
 		return coDialog;
 	}
 
+	// The confirm dialog, modal, with its three texts, scaling in and out.
+	public static DialogConfirm Confirm(float _Z, float _Width, float _Height)
+	{
+		DialogConfirm coConfirm = Dialog<DialogConfirm>("DialogConfirm", _Z, _Width, _Height, "YES", "NO");
+		coConfirm._IsModal = true;
+		coConfirm._TextDeleteSong = Obj("TextDeleteSong", coConfirm.transform);
+		coConfirm._TextQuitStage = Obj("TextQuitStage", coConfirm.transform);
+		coConfirm._TextQuitGame = Obj("TextQuitGame", coConfirm.transform);
+		coConfirm._DialogInOut = Scale(coConfirm.gameObject, true);
+		return coConfirm;
+	}
+
 	public static DialogFadeInOut Fade(GameObject _Object, bool _HideOnAwake)
 	{
 		DialogFadeInOut coFade = _Object.AddComponent<DialogFadeInOut>();

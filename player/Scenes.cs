@@ -95,12 +95,7 @@ public static partial class Scenes
 		coNewsLoader._TextureAdressAndroid = Server.URL + "news/news.png";
 		coNewsLoader._AndroidLink = Server.URL + "news/link.txt";
 
-		DialogConfirm coConfirm = Build.Dialog<DialogConfirm>("DialogConfirm", -2f, 8f, 5f, "YES", "NO");
-		coConfirm._IsModal = true;
-		coConfirm._TextDeleteSong = Build.Obj("TextDeleteSong", coConfirm.transform);
-		coConfirm._TextQuitStage = Build.Obj("TextQuitStage", coConfirm.transform);
-		coConfirm._TextQuitGame = Build.Obj("TextQuitGame", coConfirm.transform);
-		coConfirm._DialogInOut = Build.Scale(coConfirm.gameObject, true);
+		DialogConfirm coConfirm = Build.Confirm(-2f, 8f, 5f);
 
 		GameObject coManager = Build.Obj("DialogManager", null);
 		DialogManager coDialogs = coManager.AddComponent<DialogManager>();

@@ -259,12 +259,7 @@ public static partial class Scenes
 		coNowPlaying._SongName = Build.Obj("SongName", coNowPlaying.transform).AddComponent<TextMesh>();
 		coNowPlaying._DialogInOut = Build.Fade(coNowPlaying.gameObject, true);
 
-		DialogConfirm coConfirm = Build.Dialog<DialogConfirm>("DialogConfirm", -6f, 4f, 2.5f, "YES", "NO");
-		coConfirm._IsModal = true;
-		coConfirm._TextDeleteSong = Build.Obj("TextDeleteSong", coConfirm.transform);
-		coConfirm._TextQuitStage = Build.Obj("TextQuitStage", coConfirm.transform);
-		coConfirm._TextQuitGame = Build.Obj("TextQuitGame", coConfirm.transform);
-		coConfirm._DialogInOut = Build.Scale(coConfirm.gameObject, true);
+		DialogConfirm coConfirm = Build.Confirm(-6f, 4f, 2.5f);
 
 		DialogCrystalsAvailable coCristal = Build.Dialog<DialogCrystalsAvailable>("DialogCristal", -6f, 4f, 2.5f, "BtnOK");
 		coCristal._DialogInOut = Build.Fade(coCristal.gameObject, true);

@@ -7,13 +7,6 @@ public class BillingTests : GameTest
 {
 	private const string SKU = "unlock_second_stage";
 
-	private void StartToMenu()
-	{
-		Program.Start(m_sDataPath);
-		Program.Command("wait 7");
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-	}
-
 	private static bool Unlocked { get { return BillingManager.singleton.IAPUnlockedSecondStage; } }
 	private static Transform Donate { get { return UnityEngine.Object.FindObjectOfType<DialogMainMenu>()._BtnDonate; } }
 	private static bool Logged(string _Line) { return Driver.Log.Exists(s => s.Contains(_Line)); }

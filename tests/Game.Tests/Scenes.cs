@@ -28,6 +28,16 @@ public abstract class GameTest : IDisposable
 				coField.SetValue(null, coField.FieldType == typeof(bool) ? (object)false : null);
 	}
 
+	// The start, run until the main menu shows.
+	protected void StartToMenu()
+	{
+		Program.Start(m_sDataPath);
+		Program.Command("wait 7");
+		Xunit.Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	protected static bool Visible(string _Dialog) { return DialogManager.singleton.IsDialogVisible(_Dialog); }
+
 	public void Dispose()
 	{
 		Driver.Reset(m_sDataPath);

@@ -11,15 +11,6 @@ public class ServerTests : GameTest
 {
 	private string Folder { get { return Path.Combine(m_sDataPath, "server"); } }
 
-	private void StartToMenu()
-	{
-		Program.Start(m_sDataPath);
-		Program.Command("wait 7");
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-	}
-
-	private static bool Visible(string _Dialog) { return DialogManager.singleton.IsDialogVisible(_Dialog); }
-
 	[Fact]
 	public void AliasSentAfterSignInIsReadBack()
 	{

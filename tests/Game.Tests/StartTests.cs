@@ -5,15 +5,6 @@ using Xunit;
 // builders and typed commands.
 public class StartTests : GameTest
 {
-	private void StartToMenu()
-	{
-		Program.Start(m_sDataPath);
-		Program.Command("wait 7");
-		Assert.Equal("MainMenu", Application.loadedLevelName);
-	}
-
-	private static bool Visible(string _Dialog) { return DialogManager.singleton.IsDialogVisible(_Dialog); }
-
 	[Fact]
 	public void TitleLeadsToMainMenuWithServicesAndOverlayGone()
 	{
