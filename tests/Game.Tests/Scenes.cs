@@ -42,5 +42,6 @@ public abstract class GameTest : IDisposable
 	{
 		Driver.Reset(m_sDataPath);
 		Fresh();
+		Directory.Delete(m_sDataPath, true);
 	}
 }
