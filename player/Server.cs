@@ -19,7 +19,7 @@ public static class Server
 		Write(_Folder, "news/link.txt", System.Text.Encoding.UTF8.GetBytes(URL + "news/"));
 		Write(_Folder, "news/news.png", Png(64, 32));
 		Write(_Folder, "banners/banner0.png", Png(64, 16));
-		Write(_Folder, "avatars/" + PlayGameServicesStandIn.PlayerId + ".jpg", Png(16, 16));
+		Write(_Folder, "avatars/" + PlayGameServicesStandIn.PlayerId + ".jpg", Png(128, 128));
 		return coServer;
 	}
 

@@ -142,6 +142,7 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 		m_LoginCallback_string = null;
 		
 		WasCancelPressed = false;
+		SendGCAlias();
 		
 		if( PlayerPrefsWrapper.GetIntSecure("LoggedToGC", 0) == 0 ) {
 			InitAchievements();
@@ -408,6 +409,18 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 		}
 	}
 	
+	public override void SubmitCachedScores() {
+		if(IsLoggedIn) {
+			Dictionary<string, long>.Enumerator enumer = m_vCashedLeaderboards.GetEnumerator();
+			
+			while(enumer.MoveNext()) {
+				if(m_vLeaderboadDictionary.ContainsKey(enumer.Current.Key)) {
+					PlayGameServices.submitScore(m_vLeaderboadDictionary[enumer.Current.Key], enumer.Current.Value, string.Empty);
+				}
+			}
+		}
+	}
+	
 	private void EvReportScoreSuccess(string strLeaderboardID, Dictionary<string, object> vExtraData) {
 		FireEventReportScoreSuccess(strLeaderboardID);
 	}
@@ -609,7 +622,9 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 	}
 	
 	private void EvSendAliasCompleted(bool bSuccess, string json) {
-		
+		if(bSuccess) {
+			PlayerPrefsWrapper.SetString("GC_Alias", PlayerAlias);
+		}
 	}
 
 	public override void RetrieveAliases(string[] tPlayersID, Action<List<IDGameCenterUserData>> EventRetrieveUsersAliasesSuccess, Action<string> EventRetrieveUsersAliasesFailed) {

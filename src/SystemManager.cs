@@ -120,6 +120,10 @@ public class SystemManager : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 			numRefreshing++;
 		}
+		if(IsInternetConnection)
+		{
+			NetTransporter.ResendCachedData();
+		}
 
 		// Show end event.
 		if(EventEndRefreshingInternetConnection != null)

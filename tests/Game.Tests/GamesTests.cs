@@ -152,9 +152,14 @@ public class GamesTests : GameTest
 		Games.ShowPanelLeaderboard(BOARD);
 		Assert.True(Logged("[PlayGameServices] Leaderboard panel shown: LEADERBOARD_ID_PLACEHOLDER"));
 
-		// Signed out, a score fails and is kept on the device.
+		// Signed out, a score fails and is kept on the device; the leaderboards panel signs in and submits it.
 		Games.LogOut();
 		Games.ReportScore(800, BOARD, false);
+		Games.ShowPanelLeaderboard(BOARD);
+		Driver.Steps(3);
+		Games.RetrieveUsersScores(new string[] { Games.PlayerIdentifier }, BOARD, (b, v) => vScores = v, null);
+		Driver.Steps(2);
+		Assert.Equal(800, Assert.Single(vScores)._Value);
 		Application.Quit();
 		Assert.Equal(BOARD, PlayerPrefsWrapper.GetStringSecure("Leaderboard_id0", ""));
 		Assert.Equal(800, PlayerPrefsWrapper.GetIntSecure("Leaderboard_val0", 0));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,8 +16,7 @@ public class ServerTests : GameTest
 		StartToMenu();
 		IDGameCenterWrapper coWrapper = IDGameCenterWrapper.singleton;
 		Assert.True(coWrapper.IsLoggedIn);
-		typeof(IDGameCenterWrapper).GetMethod("SendGCAlias", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(coWrapper, null);
-		Program.Command("wait 0.5");
+		Assert.Equal("Player", PlayerPrefsWrapper.GetString("GC_Alias", ""));
 		List<IDGameCenterUserData> vAliases = null;
 		coWrapper.RetrieveAliases(new string[] { "local_player", "stranger" }, v => vAliases = v, null);
 		Program.Command("wait 0.5");
@@ -28,19 +26,20 @@ public class ServerTests : GameTest
 	}
 
 	[Fact]
-	public void RequestMadeOfflineIsKeptThenResentAndCleared()
+	public void RequestMadeOfflineIsKeptThenResentOnResume()
 	{
 		GameServer coServer = Server.Start(Folder);
+		StartToMenu();
 		Application.internetReachability = NetworkReachability.NotReachable;
 		bool? bSent = null;
 		NetTransporter.SendData("send_ggsalias", "{\"id\":\"p1\",\"alias\":\"Ann\"}", (b, s) => bSent = b);
 		Assert.False(bSent);
-		NetTransporter.ResendCachedData();
+		Driver.SendToAll("OnApplicationPause", false);
 		Assert.True(PlayerPrefsWrapper.HasKeySecure("netcache001"));
 		Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-		NetTransporter.ResendCachedData();
+		Driver.SendToAll("OnApplicationPause", false);
 		Assert.False(PlayerPrefsWrapper.HasKeySecure("netcache001"));
-		Driver.Steps(5);
+		Program.Command("wait 0.5");
 		Assert.Equal("Ann", coServer.Aliases["p1"]);
 	}
 
