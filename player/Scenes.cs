@@ -64,9 +64,18 @@ public static partial class Scenes
 		Build.Obj("On", coMenu._BtnLogin);
 		Build.Obj("Off", coMenu._BtnLogin);
 		GameObject coDonate = Build.Obj("BtnDonate", coMenu.transform, 4f, -1f, -0.1f);
-		Build.Quad(coDonate);
+		// The donation monster takes its own press: its box on the dialog layer lets the press through the menu.
+		DonateMonster coMonster = coDonate.AddComponent<DonateMonster>();
+		coMonster._Collider = Build.Box(coDonate, 1.5f, 1.5f, Build.DIALOG_LAYER);
+		coMonster._PurchaseProductID = "pl.lorlarix.JellyBand.Donation";
+		coMonster._NumDaysResetDonation = 7;
+		coMonster._MonsterRenderer = Build.Quad(coDonate);
 		Build.Quad(Build.Obj("Highlight", coDonate.transform));
 		Build.Child(coMenu, "BtnDonate/Highlight").gameObject.SetActive(false);
+		coMonster._HatRenderer = Build.Quad(Build.Obj("Hat", coDonate.transform));
+		coMonster._MonstersSet = new DonateMonster.MonsterSet[2];
+		for (int i = 0; i < 2; i++)
+			coMonster._MonstersSet[i] = new DonateMonster.MonsterSet { _Poor = Build.Blank("Poor" + i), _PoorHat = Build.Blank("PoorHat" + i), _Rich = Build.Blank("Rich" + i), _RichHat = Build.Blank("RichHat" + i) };
 		coMenu._BtnDonate = coDonate.transform;
 		coMenu._BtnDonateFadeInOut = Build.Fade(coDonate, false);
 		coMenu._SfxBtnPressed = Build.Sound(coMenu.gameObject, "BtnPressed", 0.2f, false);

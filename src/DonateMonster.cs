@@ -59,6 +59,9 @@ public class DonateMonster : MonoBehaviour
 	
 	void InitMonsterSet(int nSetIndex, bool bWasDonation)
 	{
+		_MonsterRenderer.material.mainTexture = bWasDonation ? _MonstersSet[nSetIndex]._Rich : _MonstersSet[nSetIndex]._Poor;
+		_HatRenderer.material.mainTexture = bWasDonation ? _MonstersSet[nSetIndex]._RichHat : _MonstersSet[nSetIndex]._PoorHat;
+		PlayerPrefs.SetInt("LastSetIndex", nSetIndex);
 	}
 	
 	void EvTouchDown(int nID)

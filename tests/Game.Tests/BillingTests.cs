@@ -109,40 +109,29 @@ public class BillingTests : GameTest
 	[Fact]
 	public void DonationIsSetWhenPaidAndResetsAfterTheDays()
 	{
-		const string DONATION = "pl.lorlarix.JellyBand.Donation";
-		Action Scene = () =>
+		Func<string> Shown = () =>
 		{
-			Driver.Reset(m_sDataPath);
-			Driver.Build(() =>
-			{
-				Build.OrthoCamera("Camera", "MainCamera", 0f);
-				Build.Obj("Input", null).AddComponent<GameInput>();
-				Build.Obj("Shop", null).AddComponent<IDInAppManagerAndroid_GoogleIAB>();
-				GameObject coMonster = Build.Obj("Monster", null);
-				DonateMonster coDonate = coMonster.AddComponent<DonateMonster>();
-				coDonate._Collider = Build.Box(coMonster, 2f, 2f, 0);
-				coDonate._PurchaseProductID = DONATION;
-				coDonate._NumDaysResetDonation = 7;
-				coDonate._MonsterRenderer = Build.Quad(coMonster);
-				coDonate._MonstersSet = new DonateMonster.MonsterSet[] { new DonateMonster.MonsterSet(), new DonateMonster.MonsterSet() };
-			});
+			DonateMonster coDonate = UnityEngine.Object.FindObjectOfType<DonateMonster>();
+			return coDonate._MonsterRenderer.sharedMaterial.mainTexture.name + " " + coDonate._HatRenderer.sharedMaterial.mainTexture.name;
 		};
-		Scene();
-		Program.Command("tap Monster");
+		StartToMenu();
+		Program.Command("tap BtnDonate");
 		Assert.True(Logged("[GoogleIAB] Purchase failed: Unable to buy item"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Zakupiono", 0));
-		GoogleIABStandIn.MarkPaid(DONATION);
-		Program.Command("tap Monster");
+		Assert.Equal("Poor0 PoorHat0", Shown());
+		GoogleIABStandIn.MarkPaid("pl.lorlarix.JellyBand.Donation");
+		Program.Command("tap BtnDonate");
 		Assert.Equal(1, PlayerPrefs.GetInt("Zakupiono", 0));
-		Assert.InRange(Util.GetPassedTimeSinceLastTime("LastDonation").TotalMinutes, 0, 1);
+		Assert.Equal("Rich0 RichHat0", Shown());
 
-		Util.SaveTime("LastDonation", DateTime.Now.AddDays(-6));
-		PlayerPrefs.Save();
-		Scene();
-		Assert.Equal(1, PlayerPrefs.GetInt("Zakupiono", 0));
+		// Past the days the donation ends and the next set shows, kept over a further start.
 		Util.SaveTime("LastDonation", DateTime.Now.AddDays(-7));
-		PlayerPrefs.Save();
-		Scene();
-		Assert.Equal(0, PlayerPrefs.GetInt("Zakupiono", 0));
+		Program.Command("quit");
+		StartToMenu();
+		Assert.Equal("Poor1 PoorHat1", Shown());
+		Program.Command("quit");
+		StartToMenu();
+		Assert.Equal("Poor1 PoorHat1", Shown());
+		Assert.Equal(1, PlayerPrefs.GetInt("LastSetIndex", 0));
 	}
 }
