@@ -119,9 +119,12 @@ public class BillingTests : GameTest
 		Assert.True(Logged("[GoogleIAB] Purchase failed: Unable to buy item"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Zakupiono", 0));
 		Assert.Equal("Poor0 PoorHat0", Shown());
-		GoogleIABStandIn.MarkPaid("pl.lorlarix.JellyBand.Donation");
+		GoogleIABStandIn.MarkPaid(UnityEngine.Object.FindObjectOfType<DonateMonster>()._PurchaseProductID);
 		Program.Command("tap BtnDonate");
 		Assert.Equal(1, PlayerPrefs.GetInt("Zakupiono", 0));
+		Assert.Equal("Rich0 RichHat0", Shown());
+		Program.Command("quit");
+		StartToMenu();
 		Assert.Equal("Rich0 RichHat0", Shown());
 
 		// Past the days the donation ends and the next set shows, kept over a further start.
