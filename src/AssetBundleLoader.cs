@@ -168,6 +168,8 @@ public class AssetBundleLoader
 	}
 	public static string GetiPhoneDocumentsPath()
 	{
+		if ( Application.platform != RuntimePlatform.IPhonePlayer )
+			return Application.persistentDataPath;
 		// Strips the last 5 chars of dataPath (the "/Data" folder) and then one more folder, then
 		// adds Documents next to it.
 		string path = Application.dataPath.Substring(0, Application.dataPath.Length - 5); 

@@ -69,7 +69,6 @@ public static class ExtensionAudioSource
 		while (audioSource.volume < startingVolume) 
 		{
 			audioSource.volume += Time.deltaTime * startingVolume / duration;
-			Debug.Log("audioSource Time Samples "+audioSource.timeSamples+" Synchro = "+Synchro.singleton.Master.timeSamples);
 			yield return null;
 		}
 		

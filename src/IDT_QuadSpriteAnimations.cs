@@ -22,6 +22,7 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 
 	protected override void Start() 
 	{
+		GenerateQuad();
 		base.Start();
 	}
 

@@ -162,15 +162,31 @@ public static class IDUtils
 		/// <param name="textMesh">Text mesh.</param>
 		public static string ReduceTextSize(string strText, float fWidth, TextMesh textMesh, char cFinish = '@')
 		{
-			// Split never returns null or an empty array, so the first word is always what comes
-			// back; fWidth, textMesh and cFinish are not read.
+			// Width of a text in the font; a character the font lacks adds nothing.
+			System.Func<string, float> _fnWidth = _strPart => {
+				float _fWidth = 0.0f;
+				foreach ( char _c in _strPart ) {
+					int _nIndex = FindCharacter ( _c, textMesh.font );
+					_fWidth += _nIndex < 0 ? 0.0f : textMesh.font.characterInfo [_nIndex].width;
+				}
+				return _fWidth;
+			};
 			string [] _arrayStrings = strText.Split (' ');
 
-			if ( _arrayStrings == null || _arrayStrings.Length == 0 ) {
+			if ( _arrayStrings == null || _arrayStrings.Length == 0 || _fnWidth ( strText ) <= fWidth ) {
 				return strText;
 			}
 
-			return _arrayStrings [0];
+			// Whole words that fit together with cFinish.
+			string _strCut = "";
+			for ( int i = 0; i < _arrayStrings.Length; i++ ) {
+				string _strNext = i == 0 ? _arrayStrings [i] : _strCut + " " + _arrayStrings [i];
+				if ( _fnWidth ( _strNext + cFinish ) > fWidth )
+					break;
+				_strCut = _strNext;
+			}
+
+			return _strCut + cFinish;
 		}
 		public static string GetString(byte [] strBytes)
 		{

@@ -368,7 +368,7 @@ public class MonsterManager : MonoBehaviour
             {
                 nCurrentWeight += vOffScreenMonsters[i]._RandomSongValue;
 
-                if (nCurrentWeight >= nRandSongWeight)
+                if (nCurrentWeight > nRandSongWeight)
                 {
                     vOffScreenMonsters[i].SetOnSlot(SlotManager.singleton.GetRandSlot());
                     return vOffScreenMonsters[i];

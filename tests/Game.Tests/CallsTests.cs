@@ -127,7 +127,9 @@ public class CallsTests : GameTest
 		Assert.True(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abc"))));
 		Assert.False(IDUtils.UtilFile.CompareCRC(vCrc, IDUtils.UtilFile.GetCRC(IDUtils.UtilText.GetBytes("abd"))));
 		Assert.Equal("001.234.567", IDUtils.UtilText.FormatScore(1234567));
-		Assert.Equal("Hello", IDUtils.UtilText.ReduceTextSize("Hello big world", 1f, null));
+		TextMesh coLabel = new GameObject("Label").AddComponent<TextMesh>();
+		coLabel.font = new Font("Mono") { characterInfo = Array.ConvertAll("Helo bigwrd@".ToCharArray(), _c => new CharacterInfo { index = _c, width = 1f }) };
+		Assert.Equal(new[] { "Hello big world", "Hello big@" }, new[] { IDUtils.UtilText.ReduceTextSize("Hello big world", 15f, coLabel), IDUtils.UtilText.ReduceTextSize("Hello big world", 14f, coLabel) });
 
 		Camera coCamera = new GameObject("Cam").AddComponent<Camera>();
 		Texture2D coShot = Util.GetScreenShot(coCamera, 64, 32, 24);
@@ -155,12 +157,9 @@ public class CallsTests : GameTest
 	[Fact]
 	public void AssetBundlesDownloadedSavedKeptReadFromFileAndUnloaded()
 	{
-		string sDataPath = Application.dataPath, sServed = m_sDataPath + "/served.bundle", sFailed = null;
-		Application.dataPath = m_sDataPath + "/App/Data";
-		Directory.CreateDirectory(m_sDataPath + "/Documents");
+		string sServed = m_sDataPath + "/served.bundle", sFailed = null;
 		TextAsset coText = new TextAsset("hi") { name = "Hi" };
 		File.WriteAllBytes(sServed, AssetBundle.Create("Pack", coText).ToBytes());
-		File.WriteAllBytes(m_sDataPath + "/Documents/Other.assetbundle", AssetBundle.Create("Other", new TextAsset("x") { name = "X" }).ToBytes());
 		Host coHost = new GameObject("Host").AddComponent<Host>();
 		List<string> vLoaded = new List<string>();
 		Action<string> fnOpen = _Name => coHost.StartCoroutine(AssetBundleLoader.OpenBundleOrDownloadThanSave(null, _Name, "file://" + sServed, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), _Error => sFailed = _Error));
@@ -170,25 +169,27 @@ public class CallsTests : GameTest
 			Driver.Steps(3);
 			Assert.True(AssetBundleLoader.IsBundleExist("Pack"));
 			Assert.Same(coText, AssetBundleLoader.GetBundle("Pack").Load("Hi"));
-			// Kept by name: a second open answers from memory at once; a saved file is read before the url.
+			// Kept by name: a second open answers from memory at once.
 			File.Delete(sServed);
 			fnOpen("Pack");
-			fnOpen("Other");
 			fnOpen("Gone");
 			Driver.Steps(3);
-			Assert.Equal(new[] { "Pack:Pack", "Pack:Pack", "Other:Other" }, vLoaded);
-			Assert.NotNull(AssetBundleLoader.GetBundle("Other").Load("X"));
+			Assert.Equal(new[] { "Pack:Pack", "Pack:Pack" }, vLoaded);
 			Assert.StartsWith("Couldn't open file", sFailed);
 			Assert.Null(AssetBundleLoader.GetBundle("Gone"));
-			coHost.StartCoroutine(AssetBundleLoader.LoadScene("Scene", null, "file://" + m_sDataPath + "/Documents/Pack.assetbundle", 1, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), null));
+			coHost.StartCoroutine(AssetBundleLoader.LoadScene("Scene", null, "file://" + m_sDataPath + "/Pack.assetbundle", 1, (_Bundle, _Got) => vLoaded.Add(_Got + ":" + _Bundle.name), null));
 			Driver.Steps(3);
-			Assert.Equal("Scene:Pack", vLoaded[3]);
+			Assert.Equal("Scene:Pack", vLoaded[2]);
 			AssetBundleLoader.UnloadBundle("Pack");
 			Assert.True(AssetBundleLoader.GetBundle("Pack") == null && coText == null);
+			// Unloaded, it is read back from its saved file (the url is gone).
+			fnOpen("Pack");
+			Driver.Steps(3);
+			Assert.Equal("Pack:Pack", vLoaded[3]);
 			AssetBundleLoader.UnloadAll();
-			Assert.Null(AssetBundleLoader.GetBundle("Other"));
+			Assert.Null(AssetBundleLoader.GetBundle("Pack"));
 		}
-		finally { Application.dataPath = sDataPath; AssetBundleLoader.UnloadAll(); }
+		finally { AssetBundleLoader.UnloadAll(); }
 	}
 
 	[Fact]
@@ -207,7 +208,10 @@ public class CallsTests : GameTest
 		Assert.InRange(coSource.volume, 0.35f, 0.45f);
 		Driver.Run(0.6f);
 		Assert.Equal(0.8f, coSource.volume);
-		Assert.Equal(2, nDone);
+		coHost.StartCoroutine(coSource.fadeIn(1f, 1f, () => nDone++));
+		Driver.Run(0.3f);
+		Assert.Equal(1f, coSource.volume);
+		Assert.Equal(3, nDone);
 		Assert.True(coSource.isPlaying && coSource.clip.name == "other");
 
 		AudioFadeInOut coFade = null;

@@ -9,6 +9,18 @@ public class StageModeTests : StageTest
 	public void RandomModePlacesOneAtOnceThenChangesMonstersEachLoopUntilPlayIsPressed()
 	{
 		StartStage();
+		// Picks from an empty stage share out as the monsters' weights.
+		UnityEngine.Random.seed = 1;
+		System.Reflection.MethodInfo coPick = typeof(MonsterManager).GetMethod("ActionAddMonsterToScene", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		int[] vPicks = new int[4];
+		for (int i = 0; i < 4000; i++)
+		{
+			Item coPicked = (Item)coPick.Invoke(MonsterManager.singleton, null);
+			vPicks[System.Array.IndexOf(MonsterManager.singleton._Monsters, coPicked)]++;
+			coPicked.SetOnInitPos();
+		}
+		for (int i = 0; i < 4; i++)
+			Assert.InRange(vPicks[i], MonsterManager.singleton._Monsters[i]._RandomSongValue * 400 - 100, MonsterManager.singleton._Monsters[i]._RandomSongValue * 400 + 100);
 		UnityEngine.Random.seed = 3;
 		WaitLoop();
 		Program.Command("tap 4.BtnRandom");
