@@ -208,6 +208,7 @@ public class CallsTests : GameTest
 		Assert.InRange(coSource.volume, 0.35f, 0.45f);
 		Driver.Run(0.6f);
 		Assert.Equal(0.8f, coSource.volume);
+		Synchro.singleton = null;
 		coHost.StartCoroutine(coSource.fadeIn(1f, 1f, () => nDone++));
 		Driver.Run(0.3f);
 		Assert.Equal(1f, coSource.volume);
