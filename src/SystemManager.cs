@@ -120,10 +120,8 @@ public class SystemManager : MonoBehaviour
 			yield return new WaitForSeconds(0.3f);
 			numRefreshing++;
 		}
-		if(IsInternetConnection)
-		{
-			NetTransporter.ResendCachedData();
-		}
+		// Sends the requests kept while offline (it returns at once without a connection).
+		NetTransporter.ResendCachedData();
 
 		// Show end event.
 		if(EventEndRefreshingInternetConnection != null)
