@@ -127,7 +127,7 @@ public class CrystalsManager : MonoBehaviour
 		{
 			for (int i = 0; i < _CrystalSfxData.Length; ++i)
 			{
-				_CrystalSfxData[i].RemoveNotPlying();
+				_CrystalSfxData[i].StopNotPlying();
 			}
 		}
 	}

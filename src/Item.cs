@@ -228,9 +228,8 @@ public class Item : MonoBehaviour
         MonsterManager.EventRandomNextLoop -= EvLoop;
         MonsterManager.EventRandomEnabled -= EvRandomEnabled;
 
-        // Clap emitters being on means the clap handler is still subscribed. If there is no
-        // emitter, index 0 throws.
-        if (_FxClap && m_tClapEmitters[0].emit)
+        // Clap emitters being on means the clap handler is still subscribed.
+        if (_FxClap && m_tClapEmitters.Length > 0 && m_tClapEmitters[0].emit)
         {
             Synchro.EventClapEnabled -= EvClapDisabled;
         }
@@ -640,6 +639,9 @@ public class Item : MonoBehaviour
         if (m_RecSong.m_vRecData.Count > 1)
         {
             RemoveFromSlot();
+            // A drag in progress ends here, so its touches cannot move the replaying monster.
+            GameInput.EventTouchUp -= EvTouchUp;
+            GameInput.EventTouchPressed -= EvTouchPressed;
             m_eState = EState.PLAYING_REC;
             m_COTransform.position = m_RecSong.m_vRecData[0].GetPosition();
             m_vPosition = m_RecSong.m_vRecData[0].GetPosition();
@@ -783,12 +785,13 @@ public class Item : MonoBehaviour
 
     public void ReturnToInitPos()
     {
-        // Does nothing when already waiting or heading back, so the out-of-slot event fires once
-        // per trip.
+        // Does nothing when already waiting or heading back. The out-of-slot event fires only
+        // when a slot is left here: a grab has already left its slot.
         if (_Enabled && m_eState != EState.WAITING && m_eState != EState.MOVING_TO_WAIT)
         {
             m_vPosition = m_vInitPosition;
             m_vPosition.z = ManagerSortScale.singleton.GetPosZ(m_vPosition);
+            bool bLeftSlot = m_COCurrentSlot;
 
             if (m_COCurrentSlot)
             {
@@ -802,7 +805,7 @@ public class Item : MonoBehaviour
             m_eState = EState.MOVING_TO_WAIT;
             m_nCurrNumLoops = 0;
 
-            if (EventMonsterOutFromTheSlot != null)
+            if (bLeftSlot && EventMonsterOutFromTheSlot != null)
             {
                 EventMonsterOutFromTheSlot(this);
             }
@@ -1060,8 +1063,8 @@ public class Item : MonoBehaviour
             using (var memoryStream = new MemoryStream())
             {
                 xmlSer.Serialize(memoryStream, value);
-                // ASCII turns any character outside 7-bit into '?'.
-                data = System.Text.Encoding.ASCII.GetString(memoryStream.ToArray());
+                // The serializer writes UTF-8, so it is read back as UTF-8.
+                data = System.Text.Encoding.UTF8.GetString(memoryStream.ToArray());
             }
         }
 

@@ -276,9 +276,8 @@ public class SongsManager : TSingleton<SongsManager>
     {
         if (m_bIsRecording == true)
         {
-            // Turning off Update here also stops the tick of any recorded song that is playing at
-            // the same time.
-            enabled = false;
+            // Update keeps running for a recorded song that is playing at the same time.
+            enabled = m_bIsPlayingRecordedSong;
 
             m_bIsRecording = false;
             m_fEndRecTime = Time.time;
