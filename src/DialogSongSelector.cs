@@ -362,6 +362,9 @@ public class DialogSongSelector : TDialog
 
 	IEnumerator KeyboardHandler(TouchScreenKeyboard coKeyboard, float fSongLength, float fDelay, int nMaxTextLength)
 	{
+		// The slot is kept here, since a press on the selector while the keyboard is open
+		// changes m_nSlotSelected.
+		int nSlot = m_nSlotSelected;
 		yield return new WaitForSeconds(fDelay);
 		if (coKeyboard != null)
 		{
@@ -385,10 +388,11 @@ public class DialogSongSelector : TDialog
 			{
 				coKeyboard.text = coKeyboard.text.Substring(0, nMaxTextLength);
 			}
-			PlayerPrefs.SetString("SongName_" + Application.loadedLevel + "_" + m_nSlotSelected, coKeyboard.text);
+			PlayerPrefs.SetString("SongName_" + Application.loadedLevel + "_" + nSlot, coKeyboard.text);
 			// The slot is shown as filled before the save runs, and the save itself is started
 			// through the wait dialog's SAVE action.
-			InitOneSlot(fSongLength, m_nSlotSelected, Application.loadedLevel, true);
+			InitOneSlot(fSongLength, nSlot, Application.loadedLevel, true);
+			m_nSlotSelected = nSlot;
 			m_eAction = EAction.SAVE;
 			GameInput.IsActive = false;
 			_InOutDialogWait.Visible = true;

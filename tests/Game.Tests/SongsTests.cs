@@ -72,6 +72,9 @@ public class SongsTests : GameTest
 		Assert.Equal(-3f, Monster("Bass").transform.position.y, 3);
 		Assert.True(Open("DialogSongSelector"));
 		Assert.Contains("[Keyboard] New Song 1", Driver.Log);
+		// A tap on the selector beside the slots while the keyboard is open.
+		Vector3 vBeside = DialogManager.singleton._Camera.WorldToScreenPoint(Selector.transform.TransformPoint(new Vector3(-2.8f, 0f, 0f)));
+		Program.Command("tap " + (int)vBeside.x + " " + (int)vBeside.y);
 		Program.Command("type My Take");
 		Program.Command("wait 2");
 		Assert.Equal("My Take", PlayerPrefs.GetString("SongName_2_0", ""));
