@@ -198,13 +198,14 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 
 		/// <summary>
 		/// Loads once: a texture already present or an empty path makes this a no-op, so repeated
-		/// calls are cheap.
+		/// calls are cheap. The stored project path ("Assets/Resources/...") is loaded in the form
+		/// Resources.Load takes, which works in builds as well as in the editor.
 		/// </summary>
 		public void LoadTexture()
 		{
 			if (this.m_COTexture == null && this._TextureResourcePath.Length > 0)
 			{
-				this.m_COTexture = (Resources.LoadAssetAtPath(this._TextureResourcePath, typeof(Texture)) as Texture);
+				this.m_COTexture = (Resources.Load(Util.GetResourceFilePath(this._TextureResourcePath), typeof(Texture)) as Texture);
 			}
 		}
 
@@ -437,7 +438,8 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 	/// </summary>
 	public Texture GetTextureText(string strID)
 	{
-		return this.m_vTextureText[strID][(int)this.m_eSelectedLanguage].Texture;
+		LocalizationManager.LocalizedTexture coTexture = this.m_vTextureText[strID][(int)this.m_eSelectedLanguage];
+		return (coTexture != null) ? coTexture.Texture : null;
 	}
 
 	public string GetText(LocalizationManager.ELanguageID elanguageID, string strID)
@@ -519,7 +521,7 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 
 	/// <summary>
 	/// Loop bound is the dictionary count but indexing uses the array, assuming both hold the same
-	/// rows in order. Rows too short for the language throw and end the loop silently.
+	/// rows in order. Rows too short for the language are skipped.
 	/// </summary>
 	private void LoadLocalizedTextures(LocalizationManager.ELanguageID eLanguageID)
 	{
@@ -528,7 +530,7 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 		{
 			for (int i = 0; i < this.m_vTextureText.Count; i++)
 			{
-				this._TextureText[i][num].LoadTexture();
+				this._TextureText[i].LoadTexture(num);
 			}
 		}
 		catch (Exception)
@@ -543,7 +545,7 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 		{
 			for (int i = 0; i < this.m_vTextureText.Count; i++)
 			{
-				this._TextureText[i][num].UnloadTexture();
+				this._TextureText[i].UnloadTexture(num);
 			}
 		}
 		catch (Exception)

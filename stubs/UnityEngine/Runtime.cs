@@ -225,9 +225,12 @@ namespace UnityEngine
 			}
 			return null;
 		}
+		// Editor only, as in Unity: outside the editor (here Android) it always gives null.
 		public static Object LoadAssetAtPath(string _Path, Type _Type)
 		{
 			Object coAsset;
+			if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
+				return null;
 			return ms_vAssets.TryGetValue(_Path, out coAsset) && _Type.IsInstanceOfType(coAsset) ? coAsset : null;
 		}
 		public static void UnloadAsset(Object _Asset) { }

@@ -22,7 +22,7 @@ public class CallsTests : GameTest
 				coLoc._Text = new[] { new LocalizationManager.Row { _Columns = new[] { "HI", "note", "Hello", "Czesc", "Ciao" } } };
 				LocalizationManager.TextureRow coRow = new LocalizationManager.TextureRow(new List<Texture> { null, null, null, null });
 				coRow._TextID = "TITLE";
-				coRow.SetTexture(2, null, "Assets/Loc/title_pl.png");
+				coRow.SetTexture(2, null, "Assets/Resources/Loc/title_pl.png");
 				coLoc._TextureText = new[] { coRow };
 			});
 		}
@@ -34,7 +34,7 @@ public class CallsTests : GameTest
 	public void LocalisationDetectsSwitchesAndLoadsTextures()
 	{
 		Texture2D coPl = Build.Blank("title_pl");
-		Driver.RegisterResource("Assets/Loc/title_pl.png", coPl);
+		Driver.RegisterResource("Loc/title_pl", coPl);
 		LocalizationManager coLoc = Loc("it-IT");
 		Assert.Equal(3, PlayerPrefs.GetInt("SelectedLanguage", 0));
 		Assert.Equal("Ciao", coLoc.GetText("HI"));
