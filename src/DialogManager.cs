@@ -68,7 +68,7 @@ public class DialogManager : TSingleton<DialogManager>
 		}
 		
 		if(m_vOpenedDialogs.Count > 0)
-			m_coFocusDialog = m_vOpenedDialogs[0]; //This will give first dialog focus		
+			SetFocusOn(m_vOpenedDialogs[m_vOpenedDialogs.Count-1]); //This will give the topmost dialog focus
 	}
 	
 	
@@ -107,6 +107,10 @@ public class DialogManager : TSingleton<DialogManager>
 	{
 		if(m_vDialogs.ContainsKey(strDialogName))
 		{
+			// A destroyed dialog leaves the opened ones and the focus too.
+			m_vOpenedDialogs.Remove(m_vDialogs[strDialogName]);
+			if(m_coFocusDialog == m_vDialogs[strDialogName])
+				m_coFocusDialog = null;
 			m_vDialogs.Remove(strDialogName);
 		}
 	}

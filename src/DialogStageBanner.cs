@@ -44,9 +44,9 @@ public class DialogStageBanner : TDialog
 
 	public void AdViewDidChanged(bool bShowed)
 	{
+		m_biAdsVisible = bShowed;
 		if (bShowed)
 		{
-			m_biAdsVisible = bShowed;
 			_Banner.enabled = false;
 			_Banner.StopAllCoroutines();
 			_BannerMeshRenderer.enabled = false;
