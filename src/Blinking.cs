@@ -182,8 +182,7 @@ public class Blinking : MonoBehaviour
 	{
 		for (int i = 0; i < m_COMaterials.Length; i ++)
 		{
-			// Alpha is fBlend times _MaxBlend, so SetVisible(true) sets alpha to _MaxBlend
-			// squared; with _MaxBlend 0.5 that is 0.25.
+			// Alpha is fBlend times _MaxBlend, so a full blend gives _MaxBlend.
 			m_vColor [i].a = fBlend * _MaxBlend;
 			m_COMaterials [i].SetColor ("_Color", m_vColor [i]);
 		}
@@ -193,7 +192,7 @@ public class Blinking : MonoBehaviour
 	{
 		if (bVisible)
 		{	
-			SetBlend (_MaxBlend);
+			SetBlend (1);
 			m_eState = EState.ACTIVE_GLOW;
 			
 			gameObject.SetActive (true);

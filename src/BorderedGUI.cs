@@ -192,16 +192,15 @@ public class BorderedGUI : MonoBehaviour
 
             case eZaczepienie.LewyDolny:
                 {
-                    // Bottom anchors add the height, unlike the right anchors, which subtract the
-                    // width.
-                    pozycja.y += Wymiary.y;
+                    // Bottom anchors subtract the height, as the right anchors subtract the width.
+                    pozycja.y -= Wymiary.y;
                 }
                 break;
 
             case eZaczepienie.PrawyDolny:
                 {
                     pozycja.x -= Wymiary.x;
-                    pozycja.y += Wymiary.y;
+                    pozycja.y -= Wymiary.y;
                 }
                 break;
         }               

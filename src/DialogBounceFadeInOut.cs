@@ -41,6 +41,10 @@ public class DialogBounceFadeInOut : DialogInOut
             }
             else
             {
+                // The hold's timer counts its own time, so the fade-out from it starts full; from a
+                // fade-in the timer already holds the blend reached.
+                if (m_eState == EState.ACTIVE_GLOW)
+                    m_fTimer = _FadeInOutTime;
                 if (m_eState == EState.ACTIVE_GLOW || m_eState == EState.FADE_IN_GLOW)
                     m_eState = EState.FADE_OUT_GLOW;
             }
@@ -167,7 +171,7 @@ public class DialogBounceFadeInOut : DialogInOut
     {
         if(bVisible)
         {
-            SetBlend(_MaxBlend);
+            SetBlend(1.0f);
             // Showing begins fully lit and fades out first, then pulses because bounce is enabled.
             m_eState = EState.FADE_OUT_GLOW;
             gameObject.SetActive(true);

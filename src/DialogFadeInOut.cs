@@ -188,8 +188,8 @@ public class DialogFadeInOut : DialogInOut
 	{
 		if(bVisible)
 		{			
-			// The curve is evaluated twice here, once in this call and again inside SetBlend.
-			SetBlend(_Animation.Evaluate(1.0f));		
+			// SetBlend evaluates the curve, so a full blend shows the alpha a fade-in ends on.
+			SetBlend(1.0f);		
 			m_eState = EState.ACTIVE_GLOW;
 	
 			gameObject.SetActive(true);
