@@ -43,6 +43,10 @@ public class FromTitileScreen : MonoBehaviour
 	
 	void OnGUI()
 	{
+		// OnGUI runs once for each GUI event; the fades advance on the repaint alone, once a frame.
+		if( Event.current.type != EventType.Repaint )
+			return;
+		
 		// The background fade starts only after the image is fully transparent, so the two fades
 		// run one after the other, TimeFadeOut each.
 		UpdateFadeOut();

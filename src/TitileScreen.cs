@@ -46,6 +46,11 @@ public class TitileScreen : MonoBehaviour
 	
 	void OnGUI()
 	{		
+		// OnGUI runs once for each GUI event; the fades and holds advance on the repaint alone, once
+		// a frame.
+		if(Event.current.type != EventType.Repaint)
+			return;
+		
 		// With no images it goes straight to loading; Escape quits at any stage.
 		if(GameInput.GetKeyUp(KeyCode.Escape))
 		{

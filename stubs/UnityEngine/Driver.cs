@@ -158,9 +158,15 @@ namespace UnityEngine
 			foreach (MonoBehaviour coBehaviour in vBehaviours)
 				if (coBehaviour.m_bStarted && IsRunning(coBehaviour))
 					Call(coBehaviour, "LateUpdate");
-			foreach (MonoBehaviour coBehaviour in vBehaviours)
-				if (coBehaviour.m_bStarted && IsRunning(coBehaviour))
-					Call(coBehaviour, "OnGUI");
+			// As in Unity, OnGUI runs once for each GUI event: a layout and a repaint every frame.
+			foreach (EventType eType in new[] { EventType.Layout, EventType.Repaint })
+			{
+				Event.current = new Event { type = eType };
+				foreach (MonoBehaviour coBehaviour in vBehaviours)
+					if (coBehaviour.m_bStarted && IsRunning(coBehaviour))
+						Call(coBehaviour, "OnGUI");
+			}
+			Event.current = null;
 			EndFrame();
 		}
 

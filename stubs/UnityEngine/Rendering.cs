@@ -315,6 +315,14 @@ namespace UnityEngine
 		public GUIContent(Texture _Image) { image = _Image; }
 	}
 
+	// The GUI event that OnGUI runs for; null outside the GUI pass.
+	public class Event
+	{
+		public static Event current { get; set; }
+
+		public EventType type { get; set; }
+	}
+
 	public static class GUI
 	{
 		private static List<KeyValuePair<Rect, string>> ms_vLabels = new List<KeyValuePair<Rect, string>>();
@@ -326,6 +334,9 @@ namespace UnityEngine
 		// Keeps the labels drawn in the current frame (stand-in only: nothing is drawn).
 		public static void Label(Rect _Position, string _Text)
 		{
+			// Only the repaint draws; the layout event lays out.
+			if (Event.current != null && Event.current.type != EventType.Repaint)
+				return;
 			if (Time.time != ms_fLabelsTime)
 			{
 				ms_vLabels.Clear();

@@ -14,7 +14,7 @@ public class StartTests : GameTest
 		Assert.InRange(Object.FindObjectOfType<GUITexture>().color.a, 0.49f, 0.5f);
 		Program.Command("wait 5");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
-		Assert.NotNull(GameObject.Find("FromTitileScreen"));
+		Assert.InRange(GameObject.Find("FromTitileScreen/Background").GetComponent<GUITexture>().color.a, 0.7f, 0.9f);
 		Program.Command("wait 3");
 		Assert.Null(GameObject.Find("FromTitileScreen"));
 		Assert.Single(Object.FindObjectsOfType(typeof(IDInAppManagerAndroid_GoogleIAB)));
