@@ -507,16 +507,17 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 			m_vCompletedAchievements.Add(strAchievementID, 0.0f);
 		}
 		
-		if(m_vCompletedAchievements[strAchievementID] < 100.0f && IsLoggedIn) {
+		// Signed out, the progress is only cached; the achievements panel reports it after log-in.
+		if(m_vCompletedAchievements[strAchievementID] < 100.0f) {
 			if(fPercent >= 100.0f) {
 				CacheAchievement(strAchievementID, fPercent);
-				PlayGameServices.unlockAchievement(m_vAchiementDictionary[strAchievementID], true);
+				if(IsLoggedIn) { PlayGameServices.unlockAchievement(m_vAchiementDictionary[strAchievementID], true); }
 				m_vCompletedAchievements[strAchievementID] = fPercent;
 			} else {
 				int percentageChangeToReport = Mathf.CeilToInt(fPercent - m_vCompletedAchievements[strAchievementID]);
 				if(percentageChangeToReport > 0) {
 					CacheAchievement(strAchievementID, percentageChangeToReport);
-					PlayGameServices.incrementAchievement(m_vAchiementDictionary[strAchievementID], percentageChangeToReport);
+					if(IsLoggedIn) { PlayGameServices.incrementAchievement(m_vAchiementDictionary[strAchievementID], percentageChangeToReport); }
 					m_vCompletedAchievements[strAchievementID] = fPercent;
 				}
 			}

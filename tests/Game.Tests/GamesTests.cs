@@ -128,6 +128,13 @@ public class GamesTests : GameTest
 		finally { IDGameCenterWrapper.EventAchievementInitialized -= EvInit; }
 		Assert.InRange(fRead, 39.9f, 40.1f);
 		Assert.False(Games.IsAchievementCompleted(ACH));
+
+		// Signed out, the progress is kept on the device and the achievements panel reports it after log-in.
+		Games.LogOut();
+		Games.ReportAchievement(ACH, 70f);
+		Games.ShowPanelAchievements();
+		Driver.Steps(3);
+		Assert.Contains(PlayGameServices.getAllAchievementMetadata(), a => a.achievementId == "ACHIEVEMENT_ID_PLACEHOLDER" && a.progress == 0.7f);
 		Games.ReportAchievement(ACH);
 		Assert.True(Games.IsAchievementCompleted(ACH));
 		Driver.Steps(2);
