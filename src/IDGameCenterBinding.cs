@@ -504,25 +504,22 @@ public class IDGameCenterBinding : MonoBehaviour
 		// Reading happens outside the try block, so a missing or unreadable file throws to the
 		// caller. Only parse errors are caught.
 		string[] saveArray = File.ReadAllLines(Application.dataPath + "/#DebugStuff/" + strFileName);
-		// On the first malformed line the loop stops and the entries parsed so far are returned;
-		// the remaining lines are lost. A later save then rewrites the file with only those
-		// entries.
-		try
+		// A malformed line is logged and skipped; the lines after it are still read. A later save
+		// rewrites the file without the skipped lines.
+		foreach(string player in saveArray)
 		{
-			foreach(string player in saveArray)
+			try
 			{
 				if (saveArray.Length > 0)
 				{
 					string[] playerData = player.Split(';');
-					// The value is parsed as int, so a stored score outside the int range fails to
-					// parse even though _Value is a long.
-					vFriendList.Add(new IDGameCenterUserData(true, playerData[0], playerData[1], string.Empty, (long)(int.Parse(playerData[2])), int.Parse(playerData[3])));
+					vFriendList.Add(new IDGameCenterUserData(true, playerData[0], playerData[1], string.Empty, long.Parse(playerData[2]), int.Parse(playerData[3])));
 				}
 			}
-		}
-		catch(Exception e)
-		{
-			Debug.LogError("Dane w pliku " + Application.dataPath + "/#DebugStuff/" + strFileName + " sa nieprawidlowe -> " + e.Message);
+			catch(Exception e)
+			{
+				Debug.LogError("Dane w pliku " + Application.dataPath + "/#DebugStuff/" + strFileName + " sa nieprawidlowe -> " + e.Message);
+			}
 		}
 		
 		return vFriendList;
@@ -539,10 +536,16 @@ public class IDGameCenterBinding : MonoBehaviour
 			{
 				if (saveArray.Length > 0)
 				{
-					string[] playerData = player.Split(';');
-					// Dictionary.Add throws on a duplicate id, and nothing here catches it or a
-					// parse error, so one bad line makes the whole load throw.
-					vFriendList.Add(playerData[0], new IDGameCenterUserData(true, playerData[0], playerData[1], string.Empty, (long)(int.Parse(playerData[2])), int.Parse(playerData[3])));
+					try
+					{
+						string[] playerData = player.Split(';');
+						// A duplicate id, like a malformed line, is logged and skipped; the first entry stays.
+						vFriendList.Add(playerData[0], new IDGameCenterUserData(true, playerData[0], playerData[1], string.Empty, long.Parse(playerData[2]), int.Parse(playerData[3])));
+					}
+					catch(Exception e)
+					{
+						Debug.LogError("Dane w pliku " + Application.dataPath + "/#DebugStuff/" + strFileName + " sa nieprawidlowe -> " + e.Message);
+					}
 				}
 			}
 		}

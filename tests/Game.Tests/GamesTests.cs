@@ -172,6 +172,32 @@ public class GamesTests : GameTest
 		Assert.Equal(800, PlayerPrefsWrapper.GetIntSecure("Leaderboard_val0", 0));
 	}
 
+	// The editor's leaderboard files: a bad line drops only itself and a score past the int range reads back.
+	[Fact]
+	public void EditorLeaderboardFileKeepsItsLinesAndLongScores()
+	{
+		string sDataPath = Application.dataPath;
+		Application.dataPath = Path.Combine(m_sDataPath, "Assets");
+		try
+		{
+			string sBoard = Path.Combine(Application.dataPath, "#DebugStuff", "GCL_" + BOARD + ".txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(sBoard));
+			File.WriteAllLines(sBoard, new string[] { "p1;Ann;700;1", "broken", "p2;Bob;100;2" });
+			UnityEngine.Random.seed = 1;
+			Driver.Build(() => Build.Obj("Services", null).AddComponent<IDGameCenterWrapperEditor>());
+			Games.LogIn();
+			Driver.Run(1f);
+			Assert.True(Games.IsLoggedIn);
+			Games.ReportScore(5000000000L, BOARD, false);
+			Driver.Run(1f);
+			List<IDGameCenterUserData> vScores = null;
+			Games.RetrieveUsersScores(new string[] { Games.PlayerIdentifier, "p1", "p2" }, BOARD, (b, v) => vScores = v, null);
+			Driver.Run(2f);
+			Assert.Equal(new long[] { 5000000000L, 700, 100 }, vScores.ConvertAll(u => u._Value));
+		}
+		finally { Application.dataPath = sDataPath; }
+	}
+
 	[Fact]
 	public void FriendsComeFromScoresAndAnAvatarIsFetchedOnce()
 	{
