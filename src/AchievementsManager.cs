@@ -86,7 +86,8 @@ public class AchievementsManager : TSingleton<AchievementsManager>
     //--------------
     void AwardAchievement(int nIndex)
     {
-        // Only records a pending award; ReportAchievements sends it and clears the flag.
+        // Records a pending award; ReportAchievements sends it and clears the flag.
+        m_tAchievementsStatus[nIndex] = true;
         PlayerPrefsWrapper.SetIntSecure("ACH_JU_" + nIndex, 1);
     }
         

@@ -97,9 +97,7 @@ public class IDGameCenterUserData
 		PlayerPrefsWrapper.SetStringSecure("FTB_" + strCategory + _Id + "_Alias", _Alias);
 		PlayerPrefsWrapper.SetString("FTB_" + strCategory + _Id + "_AvatarPath", _AvatarPath);
 		PlayerPrefsWrapper.SetString("FTB_" + strCategory + _Id + "_Category", _Category);
-		// Casting to int truncates values beyond the int range, so Load can return a different
-		// score than was saved.
-		PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_Value", (int)_Value);
+		PlayerPrefsWrapper.SetString("FTB_" + strCategory + _Id + "_Value", _Value.ToString());
 		PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_Rank", _Rank);
 		PlayerPrefsWrapper.SetInt("FTB_" + strCategory + _Id + "_IsFriend", _IsFriend ? 1 : 0);
 	}
@@ -113,7 +111,7 @@ public class IDGameCenterUserData
 		_Alias = PlayerPrefsWrapper.GetStringSecure("FTB_" + strCategory + _Id + "_Alias", string.Empty);
 		_AvatarPath = PlayerPrefsWrapper.GetString("FTB_" + strCategory + _Id + "_AvatarPath", string.Empty);
 		_Category = PlayerPrefsWrapper.GetString("FTB_" + strCategory + _Id + "_Category", string.Empty);
-		_Value = PlayerPrefsWrapper.GetInt("FTB_" + strCategory + _Id + "_Value", 0);
+		long.TryParse(PlayerPrefsWrapper.GetString("FTB_" + strCategory + _Id + "_Value", "0"), out _Value);
 		_Rank = PlayerPrefsWrapper.GetInt("FTB_" + strCategory + _Id + "_Rank", 0);
 		_IsFriend = PlayerPrefsWrapper.GetInt("FTB_" + strCategory + _Id + "_IsFriend", 0) == 1;
 	}

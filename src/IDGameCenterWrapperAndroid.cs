@@ -120,14 +120,18 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 	public override void LogOut(){
 		if(IsLoggedIn == true){
 			WasCancelPressed = true;
+			m_PlayerInfo = null;
 			PlayGameServices.signOut();
 			FireEventLogOutCompleted();
 		}
 	}
 	
+	// A log-out made in LogOut has already cleared the player and told the listeners.
 	private void EvLogOutSuccess() {
-		m_PlayerInfo = null;
-		FireEventLogOutCompleted();
+		if(m_PlayerInfo != null) {
+			m_PlayerInfo = null;
+			FireEventLogOutCompleted();
+		}
 	}
 	
 	protected void EvLogInSuccess(string strPlayedID) {
@@ -160,6 +164,8 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 		}
 		
 		m_LoginCallback = null;
+		m_LoginCallback_string = null;
+		m_strLoginCallback_val = string.Empty;
 		IsLogging = false;
 		FireEventLogInFailed(strError);
 		
@@ -369,17 +375,20 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
             yield return null;
         }
 		
-		if(string.IsNullOrEmpty(www.error) && www.texture) {
+		// Each read of www.texture makes a new texture, so it is read once.
+		Texture2D coAvatar = string.IsNullOrEmpty(www.error) ? www.texture : null;
+		if(coAvatar) {
 			string image_path = m_strAvatarsPath + "/" + userData._Id + ".jpg";
 			try {
 				File.WriteAllBytes(image_path, www.bytes);
 			} catch(System.Exception e) {
 				Debug.LogWarning("Nie udalo sie zapisac zdjecie gracza " + image_path + "\n" + e.Message);
 			}
-			FireEventLoadUserAvatarSuccess(userData._Id, www.texture);
+			FireEventLoadUserAvatarSuccess(userData._Id, coAvatar);
 		} else {
 			FireEventLoadUserAvatarFailed(userData._Id, www.error);
 		}
+		www.Dispose();
 	}
 	#endregion
 	
@@ -634,6 +643,8 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 			if(m_vFIFOUsersAliases.Count == 1) {			
 				NetTransporter.SendData("get_ggsalias", Prime31.Json.encode(tPlayersID), EvRetrieveAliasesCompleted);
 			}
+		} else if(EventRetrieveUsersAliasesFailed != null) {
+			EventRetrieveUsersAliasesFailed("No Internet Connection");
 		}
 	}
 	

@@ -167,9 +167,10 @@ public class IDGameCenterWrapperEditor : IDGameCenterWrapper
             WasCancelPressed = true;
         }
 
-        // Only the plain callback is cleared here; the string callback and its value stay set
-        // until the next successful log-in.
+        // Both callbacks are cleared, so a later log-in does not run a request that has failed.
         m_LoginCallback = null;
+        m_LoginCallback_string = null;
+        m_strLoginCallback_val = string.Empty;
 
         m_bIsLogging = false;
 
@@ -465,7 +466,7 @@ public class IDGameCenterWrapperEditor : IDGameCenterWrapper
     {
         if (m_vFIFOUsersAvatar.Count > 0)
         {
-            // A missing file raises no failure event for this player; the queue still advances.
+            // A missing file raises the failure event for this player; the queue still advances.
             if (System.IO.File.Exists(strPath))
             {
                 if (m_vFriends.ContainsKey(m_vFIFOUsersAvatar[0].PlayerID))
@@ -509,6 +510,8 @@ public class IDGameCenterWrapperEditor : IDGameCenterWrapper
             else
             {
                 Debug.LogWarning("!File.Exists -> " + strPath);
+
+                FireEventLoadUserAvatarFailed(m_vFIFOUsersAvatar[0].PlayerID, "!File.Exists -> " + strPath);
             }
 
             // The head is removed only after its events fire, since they read PlayerID from it.
