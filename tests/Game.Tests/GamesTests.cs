@@ -128,6 +128,13 @@ public class GamesTests : GameTest
 		finally { IDGameCenterWrapper.EventAchievementInitialized -= EvInit; }
 		Assert.InRange(fRead, 39.9f, 40.1f);
 		Assert.False(Games.IsAchievementCompleted(ACH));
+
+		// Signed out, the progress is kept on the device and the achievements panel reports it after log-in.
+		Games.LogOut();
+		Games.ReportAchievement(ACH, 70f);
+		Games.ShowPanelAchievements();
+		Driver.Steps(3);
+		Assert.Contains(PlayGameServices.getAllAchievementMetadata(), a => a.achievementId == "ACHIEVEMENT_ID_PLACEHOLDER" && a.progress == 0.7f);
 		Games.ReportAchievement(ACH);
 		Assert.True(Games.IsAchievementCompleted(ACH));
 		Driver.Steps(2);
@@ -163,6 +170,32 @@ public class GamesTests : GameTest
 		Application.Quit();
 		Assert.Equal(BOARD, PlayerPrefsWrapper.GetStringSecure("Leaderboard_id0", ""));
 		Assert.Equal(800, PlayerPrefsWrapper.GetIntSecure("Leaderboard_val0", 0));
+	}
+
+	// The editor's leaderboard files: a bad line drops only itself and a score past the int range reads back.
+	[Fact]
+	public void EditorLeaderboardFileKeepsItsLinesAndLongScores()
+	{
+		string sDataPath = Application.dataPath;
+		Application.dataPath = Path.Combine(m_sDataPath, "Assets");
+		try
+		{
+			string sBoard = Path.Combine(Application.dataPath, "#DebugStuff", "GCL_" + BOARD + ".txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(sBoard));
+			File.WriteAllLines(sBoard, new string[] { "p1;Ann;700;1", "broken", "p2;Bob;100;2" });
+			UnityEngine.Random.seed = 1;
+			Driver.Build(() => Build.Obj("Services", null).AddComponent<IDGameCenterWrapperEditor>());
+			Games.LogIn();
+			Driver.Run(1f);
+			Assert.True(Games.IsLoggedIn);
+			Games.ReportScore(5000000000L, BOARD, false);
+			Driver.Run(1f);
+			List<IDGameCenterUserData> vScores = null;
+			Games.RetrieveUsersScores(new string[] { Games.PlayerIdentifier, "p1", "p2" }, BOARD, (b, v) => vScores = v, null);
+			Driver.Run(2f);
+			Assert.Equal(new long[] { 5000000000L, 700, 100 }, vScores.ConvertAll(u => u._Value));
+		}
+		finally { Application.dataPath = sDataPath; }
 	}
 
 	[Fact]
