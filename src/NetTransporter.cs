@@ -112,10 +112,13 @@ public class NetTransporter : MonoBehaviour
         WWW www = new WWW(URL, form);
         yield return www;
 
-        if (!String.IsNullOrEmpty(www.error)) if (_onComplete != null)
+        if (_onComplete != null)
+        {
+            if (!String.IsNullOrEmpty(www.error))
                 _onComplete(false, "www.error = " + www.error);
-        if (!String.IsNullOrEmpty(www.text)) if (_onComplete != null)
+            else
                 _onComplete(true, www.text);
+        }
 
         Terminate();
     }

@@ -62,10 +62,12 @@ public sealed class GameServer
 				if (vBody != null)
 					coContext.Response.OutputStream.Write(vBody, 0, vBody.Length);
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
-				// A post whose data is not the JSON its action takes.
+				// A post whose data is not the JSON its action takes: the error is the answer's body.
 				coContext.Response.StatusCode = 400;
+				byte[] vError = Encoding.UTF8.GetBytes(e.Message);
+				coContext.Response.OutputStream.Write(vError, 0, vError.Length);
 			}
 			coContext.Response.Close();
 		}

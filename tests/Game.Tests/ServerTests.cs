@@ -41,6 +41,11 @@ public class ServerTests : GameTest
 		Assert.False(PlayerPrefsWrapper.HasKeySecure("netcache001"));
 		Program.Command("wait 0.5");
 		Assert.Equal("Ann", coServer.Aliases["p1"]);
+		// A post the server refuses with an answer is reported once, as a failure.
+		List<bool> vResults = new List<bool>();
+		NetTransporter.SendData("send_ggsalias", "{\"id\":\"p2\"}", (b, s) => vResults.Add(b));
+		Program.Command("wait 0.5");
+		Assert.Equal(new[] { false }, vResults);
 	}
 
 	[Fact]
