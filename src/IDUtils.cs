@@ -47,14 +47,35 @@ public static class IDUtils
 
 		public static void OpenFacebookPage ( string strFacebookHttp, string strFacebookLink )
 		{
-			// If the first URL opens an outside app, time is assumed to advance; a jump of one
-			// second or less is read as "not handled", and the second URL is opened instead.
-			float fTimeStamp = Time.timeSinceLevelLoad;
+			// If the first URL opens an outside app, the game is paused within a second; when it
+			// is not, the first URL is read as "not handled", and the second URL is opened then.
 			Application.OpenURL ( strFacebookLink );
 
-			if ( Time.timeSinceLevelLoad - fTimeStamp <= 1f )
+			new GameObject ( "OpenURLFallback" ).AddComponent<OpenURLFallback> ().m_strUrl = strFacebookHttp;
+		}
+
+		/// <summary>
+		/// Opens its URL a second after it is added, unless the application was paused by then.
+		/// </summary>
+		public class OpenURLFallback : MonoBehaviour
+		{
+			public string m_strUrl;
+			private bool m_bPaused;
+
+			private void OnApplicationPause ( bool bPause )
 			{
-				Application.OpenURL ( strFacebookHttp );
+				m_bPaused |= bPause;
+			}
+
+			private System.Collections.IEnumerator Start ()
+			{
+				yield return new WaitForSeconds ( 1f );
+
+				if ( !m_bPaused )
+				{
+					Application.OpenURL ( m_strUrl );
+				}
+				Destroy ( gameObject );
 			}
 		}
 	}

@@ -358,18 +358,12 @@ public static class Util
     //*******************************************************************
     public static void OpenFacebookPage(string strFacebookHttp, string strFacebookLink)
     {
-        // remember time of full screen load 
-        float   fTimeSinceLevelLoad = Time.timeSinceLevelLoad;
-
         // try to open native facebook app
         Application.OpenURL(strFacebookLink);
 
-        // if the gui was still present, this means that native app didn't open
-        if (Time.timeSinceLevelLoad - fTimeSinceLevelLoad <= 1)
-        {
-            // open browser facebook page
-            Application.OpenURL(strFacebookHttp);
-        }
+        // if the game is not paused within a second, this means that native app didn't open:
+        // open browser facebook page then
+        new GameObject("OpenURLFallback").AddComponent<IDUtils.UtilEtcetera.OpenURLFallback>().m_strUrl = strFacebookHttp;
     }
 
     //*******************************************************************

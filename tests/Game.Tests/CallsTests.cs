@@ -135,8 +135,16 @@ public class CallsTests : GameTest
 		Texture2D coShot = Util.GetScreenShot(coCamera, 64, 32, 24);
 		Assert.Equal(new[] { 64, 32, 16 }, new[] { coShot.width, coShot.height, IDUtils.UtilEtcetera.GetScreenShot(coCamera, 16, 8, 0).width });
 		Assert.True(coCamera.targetTexture == null && RenderTexture.active == null);
+		// The page opens a second after the app link unless the app took over (the game paused).
 		Util.OpenFacebookPage("http://127.0.0.1/page", "fb://page");
-		Assert.Equal(new[] { "[OpenURL] fb://page", "[OpenURL] http://127.0.0.1/page" }, Driver.Log.FindAll(_Line => _Line.StartsWith("[OpenURL]")).ToArray());
+		Func<string[]> fnOpened = () => Driver.Log.FindAll(_Line => _Line.StartsWith("[OpenURL]")).ToArray();
+		Assert.Equal(new[] { "[OpenURL] fb://page" }, fnOpened());
+		Driver.Run(1.1f);
+		IDUtils.UtilEtcetera.OpenFacebookPage("http://127.0.0.1/app", "fb://app");
+		Driver.Step();
+		Driver.SendToAll("OnApplicationPause", true);
+		Driver.Run(1.1f);
+		Assert.Equal(new[] { "[OpenURL] fb://page", "[OpenURL] http://127.0.0.1/page", "[OpenURL] fb://app" }, fnOpened());
 		Assert.Equal(-90f, Util.Angle(Vector3.right, Vector3.forward), 3);
 		Assert.Equal(20f, IDUtils.UtilMath.Lerp(0f, 10f, 2f));
 		Assert.Equal(7.071f, Util.Slerp(0f, 10f, 0.5f), 3);
