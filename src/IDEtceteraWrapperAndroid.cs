@@ -141,13 +141,15 @@ public class IDEtceteraWrapperAndroid
 	{
 		try
 		{
-			// Relies on CaptureScreenshot writing a relative name into persistentDataPath; the
-			// file may not be written yet when sharing starts.
+			// Relies on CaptureScreenshot writing a relative name into persistentDataPath at the end
+			// of the frame; an older file of that name is removed and sharing waits for the new one.
+			string strPath = Application.persistentDataPath + "/" + strFileName;
+			System.IO.File.Delete(strPath);
 			Application.CaptureScreenshot(strFileName);
 			
-			string strPath = Application.persistentDataPath + "/" + strFileName;
-			
-			ShareImage(strPath, strAlbumName, strTitle, strSubject, strText, actionCanceled, actionCompleted);
+			WaitForFile coWaitForFile = new GameObject("ShareScreenshot").AddComponent<WaitForFile>();
+			coWaitForFile.m_strPath = strPath;
+			coWaitForFile.m_actionDone = () => ShareImage(strPath, strAlbumName, strTitle, strSubject, strText, actionCanceled, actionCompleted);
 		}
 		catch (System.Exception ex) 
 		{
@@ -170,6 +172,24 @@ public class IDEtceteraWrapperAndroid
 		{
 			Debug.LogError(ex);
 			IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "Could not save picture!", new string[]{"OK"});
+		}
+	}
+	
+	/// <summary>
+	/// Calls its action once the file at its path exists, then removes itself.
+	/// </summary>
+	private class WaitForFile : MonoBehaviour
+	{
+		public string m_strPath;
+		public System.Action m_actionDone;
+
+		private void Update()
+		{
+			if (System.IO.File.Exists(m_strPath))
+			{
+				m_actionDone();
+				Destroy(gameObject);
+			}
 		}
 	}
 	

@@ -168,14 +168,19 @@ namespace UnityEngine
 			Driver.QuitRequested = true;
 		}
 
-		// Writes a blank PNG of the screen's size times the factor; a relative name goes under persistentDataPath.
+		// Writes a blank PNG of the screen's size times the factor at the end of the frame (here as the next
+		// frame starts), as Unity does; a relative name goes under persistentDataPath.
 		public static void CaptureScreenshot(string _FileName) { CaptureScreenshot(_FileName, 1); }
 		public static void CaptureScreenshot(string _FileName, int _SuperSize)
 		{
 			int nFactor = Math.Max(1, _SuperSize);
 			string sPath = Path.IsPathRooted(_FileName) ? _FileName : Path.Combine(persistentDataPath, _FileName);
-			File.WriteAllBytes(sPath, PngCodec.Encode(Screen.width * nFactor, Screen.height * nFactor, null));
-			Debug.Log("[Screenshot] " + sPath);
+			byte[] vPng = PngCodec.Encode(Screen.width * nFactor, Screen.height * nFactor, null);
+			Driver.Post(() =>
+			{
+				File.WriteAllBytes(sPath, vPng);
+				Debug.Log("[Screenshot] " + sPath);
+			});
 		}
 	}
 

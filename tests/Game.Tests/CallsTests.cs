@@ -83,9 +83,12 @@ public class CallsTests : GameTest
 		string sPic = Application.persistentDataPath + "/pic.png";
 		Assert.Equal(8, LoadPng(sPic).width);
 		Assert.Equal(sPic, PlayerPrefs.GetString("ShareImgPath", ""));
-		IDEtceteraWrapper.ShareScreenshot("shot.png", "Album", "Share", "Subj", "Text");
-		Assert.Equal(Screen.width, LoadPng(Application.persistentDataPath + "/shot.png").width);
-		foreach (string sLine in new[] { "[Review] Rate: Please (Google Play)", "[Review] Rate: Now (Amazon Appstore)", "[Progress] : Loading", "[Progress] hidden", "[Email] to a@b.c: Hi", "[Share] Share: Subj - Text [" + sPic + "]" })
+		// The screenshot is written at the end of the frame: its share waits for it, not taking the older file.
+		IDEtceteraWrapper.ShareScreenshot("pic.png", "Album", "Shot", "Subj", "Text");
+		Assert.DoesNotContain(Driver.Log, _Line => _Line.StartsWith("[Share] Shot"));
+		Driver.Step();
+		Assert.Equal(Screen.width, LoadPng(sPic).width);
+		foreach (string sLine in new[] { "[Review] Rate: Please (Google Play)", "[Review] Rate: Now (Amazon Appstore)", "[Progress] : Loading", "[Progress] hidden", "[Email] to a@b.c: Hi", "[Share] Share: Subj - Text [" + sPic + "]", "[Share] Shot: Subj - Text [" + sPic + "]" })
 			Assert.Contains(Driver.Log, _Line => _Line.StartsWith(sLine));
 
 		CultureInfo coCulture = CultureInfo.CurrentCulture;
