@@ -292,12 +292,8 @@ public class IDCloudWrapperAndroid
         // Answers arriving after ClearDownloadedCloudData reset the flag are dropped.
         if (m_bIsLoadingData && cSnapshot.hasDataAvailable)
         {
-            // Only the first load sets the baseline, so a later load does not replace the checksum
-            // of a successful save.
-            if (m_tCurrentCRC == null)
-            {
-                m_tCurrentCRC = IDUtils.UtilFile.GetCRC(cSnapshot.snapshotData);
-            }
+            // The loaded bytes are what the cloud holds now, so their checksum becomes the baseline.
+            m_tCurrentCRC = IDUtils.UtilFile.GetCRC(cSnapshot.snapshotData);
             
             m_strDataFromCloud = System.Text.Encoding.Unicode.GetString(cSnapshot.snapshotData);
             IDebug.log("[IDCloudWrapperAndroid] EvLoadingSnapshotSuccess. Data: " + m_strDataFromCloud);

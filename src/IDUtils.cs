@@ -275,9 +275,8 @@ public static class IDUtils
             {
                 if (strFileName.Contains("Assets/Resources/"))
                 {
-                    // Only the text after the prefix is kept when the path starts with it; a
-                    // prefix found in the middle still cuts off that many leading chars.
-                    strFileName = strFileName.Substring("Assets/Resources/".Length);
+                    // Only the text after the prefix is kept, wherever in the path it is found.
+                    strFileName = strFileName.Substring(strFileName.IndexOf("Assets/Resources/") + "Assets/Resources/".Length);
                 }
                 int _nLastIndex = strFileName.LastIndexOf('.');
                 if (_nLastIndex >= 0)

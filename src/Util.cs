@@ -240,7 +240,7 @@ public static class Util
             {
                 // Turns "Assets/Resources/Sprites/x.png" into "Sprites/x", the relative path
                 // without extension that Resources.Load takes.
-                strFileName = strFileName.Substring("Assets/Resources/".Length);
+                strFileName = strFileName.Substring(strFileName.IndexOf("Assets/Resources/") + "Assets/Resources/".Length);
             }
 
             // remove extensions

@@ -74,6 +74,7 @@ public class WWWTexture1 : MonoBehaviour {
 			else if (Application.platform == RuntimePlatform.Android) 
 				m_strBannerUrl = _AndroidUrlBanner[m_nUrlIndex];
 		}
+		www.Dispose();
 
 		yield return null;
 	}
