@@ -47,8 +47,7 @@ public class IDT_FxSequencer : MonoBehaviour
 		}
 		
 		/// <summary>
-		/// Copies _MessageParameters into a new array so the copy does not share it. _Script and
-		/// _Rotation are not copied.
+		/// Copies _MessageParameters into a new array so the copy does not share it.
 		/// </summary>
 		public ActionData( ActionData source )
 		{
@@ -58,6 +57,7 @@ public class IDT_FxSequencer : MonoBehaviour
 			_ParticleSystem			= source._ParticleSystem;
 			_GameObject 			= source._GameObject;
 			_NewParent 				= source._NewParent;
+			_Script					= source._Script;
 			_Time					= source._Time;
 			_Message				= source._Message;
 			_AnimationName			= source._AnimationName;
@@ -81,6 +81,7 @@ public class IDT_FxSequencer : MonoBehaviour
 			_AudioPitchMax			= source._AudioPitchMax;
 			_AnimationCrossFadeTime	= source._AnimationCrossFadeTime;
 			_ActivationType			= source._ActivationType;
+			_Rotation				= source._Rotation;
 			_Loops					= source._Loops;
 		}
 	}
@@ -118,11 +119,9 @@ public class IDT_FxSequencer : MonoBehaviour
 	public void ResetSequence()
 	{
 		// While a sequence is running, the reset is deferred and happens when the next action
-		// finishes. If CancelInvoke removed the pending call, nothing runs again until a new
-		// invoke.
+		// finishes, so its pending call is kept.
 		if( enabled || IsInvoking() )
 		{
-			CancelInvoke();
 			m_ResetSequence = true;
 		}
 		else
