@@ -86,10 +86,10 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 		// (0.25, 0).
 		float v = (_CurrentFrame / _FramesX % _FramesY) * _ScaleY;			
 		
-		// Order is top-right, top-left, bottom-left, bottom-right, matching vertices 2, 1, 0, 3.
-		m_UV[0] = new Vector2(u + _ScaleX, v + _ScaleY);
+		// Order is bottom-left, top-left, top-right, bottom-right, matching vertices 0, 1, 2, 3.
+		m_UV[0] = new Vector2(u, v);
 		m_UV[1] = new Vector2(u, v + _ScaleY);
-		m_UV[2] =	new Vector2(u, v);	
+		m_UV[2] =	new Vector2(u + _ScaleX, v + _ScaleY);	
 		m_UV[3] =	new Vector2(u + _ScaleX, v);
 	}
 
