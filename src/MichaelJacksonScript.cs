@@ -75,10 +75,9 @@ public class MichaelJacksonScript : MonoBehaviour
 		case MichaelJacksonScript.FacingSides.RIGHT:
 			localPosition.x = -this._LeftPositionX.Evaluate(this.m_fCurrentTime);
 			localPosition2.x = -this._RightPositionX.Evaluate(this.m_fCurrentTime);
-			// Right-facing reuses the left curves mirrored in x, half a loop out of phase and
-			// tilted by -45 degrees.
-			localEulerAngles.z = this._LeftRotationZ.Evaluate(this.m_fCurrentTime + 0.5f) - 45f;
-			localEulerAngles2.z = this._RightRotationZ.Evaluate(this.m_fCurrentTime + 0.5f) - 45f;
+			// Right-facing reuses the left curves mirrored in x, so the rotation turns the other way.
+			localEulerAngles.z = -this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
+			localEulerAngles2.z = -this._RightRotationZ.Evaluate(this.m_fCurrentTime);
 			break;
 		}
 		this._LeftFoot.localPosition = localPosition;

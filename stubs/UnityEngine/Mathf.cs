@@ -168,5 +168,19 @@ namespace UnityEngine
 			}
 			return fOutput;
 		}
+
+		// The shortest signed turn from current to target, in -180..180 degrees.
+		public static float DeltaAngle(float _Current, float _Target)
+		{
+			float fDelta = Repeat(_Target - _Current, 360f);
+			return fDelta > 180f ? fDelta - 360f : fDelta;
+		}
+
+		// SmoothDamp for angles in degrees: takes the shortest way round (Unity's formula).
+		public static float SmoothDampAngle(float _Current, float _Target, ref float _CurrentVelocity, float _SmoothTime)
+		{
+			_Target = _Current + DeltaAngle(_Current, _Target);
+			return SmoothDamp(_Current, _Target, ref _CurrentVelocity, _SmoothTime, Infinity, Time.deltaTime);
+		}
 	}
 }

@@ -134,6 +134,12 @@ public class UnlocksTests : GameTest
 		Assert.Equal(coDancer._FaceRectFront, coBody._UVs);
 		Program.Command("key R");
 		Assert.Equal(coDancer._FaceRectRight, coBody._UVs);
+		// Facing right, a foot turns as the mirror of its left-facing turn (0 to 30 over the loop, as the body rises 0 to 0.1).
+		for (int i = 0; i < 10; i++)
+		{
+			Driver.Run(0.1f);
+			Assert.Equal(0f, Mathf.DeltaAngle(-300f * coDancer._Body.localPosition.y, coDancer._LeftFoot.localEulerAngles.z), 1);
+		}
 		Program.Command("key F");
 		Assert.Equal(coDancer._FaceRectFront, coBody._UVs);
 	}
