@@ -77,7 +77,9 @@ public class SpotlightController : MonoBehaviour
     {
         // Thresholds use >=, so a threshold of 0 keeps the light swaying even with no musicians.
         if (_CurrentMusicians >= _BounceTreshold)      // jesli przekroczylem prog od ktorego moga sie bujac swiatla
-            transform.localEulerAngles = Vector3.SmoothDamp(transform.localEulerAngles, _NewRot, ref _RefVector,_RotateTime);
+            transform.localEulerAngles = new Vector3(Mathf.SmoothDampAngle(transform.localEulerAngles.x, _NewRot.x, ref _RefVector.x, _RotateTime),
+                Mathf.SmoothDampAngle(transform.localEulerAngles.y, _NewRot.y, ref _RefVector.y, _RotateTime),
+                Mathf.SmoothDampAngle(transform.localEulerAngles.z, _NewRot.z, ref _RefVector.z, _RotateTime));
 
         if (_CurrentMusicians >= _FlashTreshold)      // jesli przekroczylem prog od ktorego moga swiecic swiatla
         {
