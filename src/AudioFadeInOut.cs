@@ -73,6 +73,7 @@ public class AudioFadeInOut : MonoBehaviour
 	{
 		if ( m_eState == EState.PAUSE || m_eState == EState.STOP )
 		{
+			_AudioSource.volume = m_fCurrentVolume;
 			_AudioSource.Play ();
 			m_eState = EState.PLAY;
 		}
@@ -138,9 +139,7 @@ public class AudioFadeInOut : MonoBehaviour
 	
 	private void UpdateFadeIn()
 	{
-		// fixedDeltaTime is added once per Update, so fade time follows frame count, not wall
-		// time.
-		m_fFadeInOutTimer += Time.fixedDeltaTime;
+		m_fFadeInOutTimer += Time.deltaTime;
 		
 		if ( m_fFadeInOutTimer >= _TimeFadeIn )
 		{
@@ -153,7 +152,7 @@ public class AudioFadeInOut : MonoBehaviour
 	
 	private void UpdateFadeOut()
 	{
-		m_fFadeInOutTimer -= Time.fixedDeltaTime;
+		m_fFadeInOutTimer -= Time.deltaTime;
 		
 		if ( m_fFadeInOutTimer <= 0.0f )
 		{

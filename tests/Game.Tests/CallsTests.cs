@@ -223,15 +223,18 @@ public class CallsTests : GameTest
 			coFade._FadeInOutCurve = Build.Rise();
 			coFade._FadeInOnAwake = true;
 		});
-		Driver.Steps(25);
+		Driver.Run(0.5f);
 		Assert.True(coFade.IsPlaying());
 		Assert.InRange(coFade._AudioSource.volume, 0.45f, 0.55f);
-		Driver.Steps(30);
+		Driver.Run(0.6f);
 		Assert.Equal(1f, coFade._AudioSource.volume);
 		coFade.FadeOut();
-		Driver.Steps(51);
+		Driver.Run(1.1f);
 		Assert.Equal(0f, coFade._AudioSource.volume);
 		Assert.False(coFade.IsPlaying());
+		coFade.Resume();
+		Assert.True(coFade.IsPlaying());
+		Assert.Equal(1f, coFade._AudioSource.volume);
 
 		// The saver writes what its source's filter read hands it (into the working folder), then the header when the clip ends.
 		string sDirectory = Directory.GetCurrentDirectory();
