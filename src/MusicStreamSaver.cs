@@ -16,6 +16,8 @@ public class MusicStreamSaver : MonoBehaviour
 	private bool pbooOutput = false;
 	
 	private FileStream fileStream;
+	// Held by the audio thread while it writes and by the main thread while it starts or ends a file.
+	private object pobjLock = new object();
 	
 	private AudioSource pausAudio;
 	
@@ -35,20 +37,36 @@ public class MusicStreamSaver : MonoBehaviour
 			clpMicrophone = null;
 			if (pausAudio.clip != null) {
 				pausAudio.Play();
-				StartWriting(pstrFilename);
-				pbooOutput = true;
+				lock (pobjLock) {
+					StartWriting(pstrFilename);
+					pbooOutput = true;
+				}
 			}
 		}
 		
 		if (pbooOutput && !pausAudio.isPlaying) {
-			pbooOutput = false;
-			WriteHeader();
+			lock (pobjLock) {
+				pbooOutput = false;
+				WriteHeader();
+			}
+		}
+	}
+	
+	void OnDestroy () {
+		lock (pobjLock) {
+			if (pbooOutput) {
+				pbooOutput = false;
+				WriteHeader();
+			}
 		}
 	}
 	
 	
 	private void StartWriting(string name) 
 	{
+		// A recording still open is closed first; the new one takes over its file.
+		if (fileStream != null)
+			fileStream.Close();
 		fileStream = new FileStream(name, FileMode.Create);
 		byte emptyByte = new byte();
 		
@@ -63,8 +81,10 @@ public class MusicStreamSaver : MonoBehaviour
 	/// </summary>
 	void OnAudioFilterRead(float[] data ,int channels )
 	{
-		if (pbooOutput)
-			ConvertAndWrite(data);		
+		lock (pobjLock) {
+			if (pbooOutput)
+				ConvertAndWrite(data);
+		}
 	}
 	
 	private void ConvertAndWrite (float[] dataSource) {
@@ -76,8 +96,8 @@ public class MusicStreamSaver : MonoBehaviour
 		int rescaleFactor = 32767; //to convert float to Int16
 		
 		for (int i = 0; i<dataSource.Length; i++) {
-			// Samples outside -1..1 wrap around on the cast to short instead of clipping.
-			intData[i] = (short) (dataSource[i] * rescaleFactor);
+			// Samples outside -1..1 are clipped, as the cast to short would wrap them.
+			intData[i] = (short) (Mathf.Clamp(dataSource[i], -1f, 1f) * rescaleFactor);
 			byte[] byteArr = new byte[2];
 			byteArr = System.BitConverter.GetBytes(intData[i]);
 			byteArr.CopyTo(bytesData, i * 2);
