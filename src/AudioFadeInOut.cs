@@ -88,6 +88,7 @@ public class AudioFadeInOut : MonoBehaviour
 	
 	public void Play(ulong delay)
 	{
+		_AudioSource.volume = m_fCurrentVolume;
 		_AudioSource.Play (delay);
 		m_eState = EState.PLAY;
 	}

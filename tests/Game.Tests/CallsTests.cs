@@ -235,6 +235,10 @@ public class CallsTests : GameTest
 		coFade.Resume();
 		Assert.True(coFade.IsPlaying());
 		Assert.Equal(1f, coFade._AudioSource.volume);
+		coFade.FadeOut();
+		Driver.Run(1.1f);
+		coFade.Play(0UL);
+		Assert.Equal(1f, coFade._AudioSource.volume);
 
 		// The saver writes what its source's filter read hands it (into the working folder), then the header when the clip ends.
 		string sDirectory = Directory.GetCurrentDirectory();
