@@ -575,8 +575,8 @@ public class Item : MonoBehaviour
                 Slot coSlot = cpHit.transform.GetComponent<Slot>();
 
                 // If the target slot is taken and this monster came from a slot, the occupant is
-                // swapped onto that slot. With no last slot, the occupant is not moved, but the
-                // slot still gets rewritten to this monster.
+                // swapped onto that slot. With no last slot, the slot's setter sends the occupant
+                // home as it is rewritten to this monster.
                 if (coSlot.COMonsterOnSlot != null && m_COLastSlot != null)
                 {
                     coSlot.COMonsterOnSlot.MoveToSlot(m_COLastSlot);
