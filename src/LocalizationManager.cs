@@ -150,18 +150,18 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 		/// </summary>
 		public void AddColumn()
 		{
-			List<LocalizationManager.LocalizedTexture> list = new List<LocalizationManager.LocalizedTexture>(this._LocalizedTextures);
-			list.Add(new LocalizationManager.LocalizedTexture());
-			this._LocalizedTextures = list.ToArray();
+			List<LocalizationManager.LocalizedTexture> vTextures = new List<LocalizationManager.LocalizedTexture>(this._LocalizedTextures);
+			vTextures.Add(new LocalizationManager.LocalizedTexture());
+			this._LocalizedTextures = vTextures.ToArray();
 		}
 
 		public void RemoveColumn(int nIndex)
 		{
 			if (nIndex < this._LocalizedTextures.Length)
 			{
-				List<LocalizationManager.LocalizedTexture> list = new List<LocalizationManager.LocalizedTexture>(this._LocalizedTextures);
-				list.RemoveAt(nIndex);
-				this._LocalizedTextures = list.ToArray();
+				List<LocalizationManager.LocalizedTexture> vTextures = new List<LocalizationManager.LocalizedTexture>(this._LocalizedTextures);
+				vTextures.RemoveAt(nIndex);
+				this._LocalizedTextures = vTextures.ToArray();
 			}
 		}
 	}
@@ -359,22 +359,22 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 
 	public List<List<string>> GetLocalizationForEditor()
 	{
-		List<List<string>> list = new List<List<string>>();
+		List<List<string>> vText = new List<List<string>>();
 		for (int i = 0; i < this._Text.Length; i++)
 		{
-			list.Add(new List<string>(this._Text[i]._Columns));
+			vText.Add(new List<string>(this._Text[i]._Columns));
 		}
-		return list;
+		return vText;
 	}
 
 	public List<LocalizationManager.TextureRow> GetLocalizationTextureForEditor()
 	{
-		List<LocalizationManager.TextureRow> list = new List<LocalizationManager.TextureRow>();
+		List<LocalizationManager.TextureRow> vText = new List<LocalizationManager.TextureRow>();
 		for (int i = 0; i < this._TextureText.Length; i++)
 		{
-			list.Add(this._TextureText[i]);
+			vText.Add(this._TextureText[i]);
 		}
-		return list;
+		return vText;
 	}
 
 	/// <summary>
@@ -409,9 +409,9 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 		{
 			return this.m_vText[strID]._Columns[(int)(this.m_eSelectedLanguage + 1)];
 		}
-		catch (Exception arg)
+		catch (Exception ex)
 		{
-			Debug.LogError(arg.Message + " -> No Localized String ID -> " + strID);
+			Debug.LogError(ex.Message + " -> No Localized String ID -> " + strID);
 		}
 		return string.Empty;
 	}
@@ -491,13 +491,13 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 	/// </summary>
 	public string GetWholeText(LocalizationManager.ELanguageID eLanguageID)
 	{
-		string text = string.Empty;
-		int num = (int)(eLanguageID + 1);
+		string strText = string.Empty;
+		int nLanguageColumn = (int)(eLanguageID + 1);
 		for (int i = 1; i < this._Text.Length; i++)
 		{
-			text += this._Text[i]._Columns[num];
+			strText += this._Text[i]._Columns[nLanguageColumn];
 		}
-		return text;
+		return strText;
 	}
 
 	/// <summary>
@@ -525,12 +525,12 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 	/// </summary>
 	private void LoadLocalizedTextures(LocalizationManager.ELanguageID eLanguageID)
 	{
-		int num = (int)eLanguageID;
+		int nLanguageColumn = (int)eLanguageID;
 		try
 		{
 			for (int i = 0; i < this.m_vTextureText.Count; i++)
 			{
-				this._TextureText[i].LoadTexture(num);
+				this._TextureText[i].LoadTexture(nLanguageColumn);
 			}
 		}
 		catch (Exception)
@@ -540,12 +540,12 @@ public class LocalizationManager : TSingleton<LocalizationManager>
 
 	private void UnloadLocalizedTextures(LocalizationManager.ELanguageID eLanguageID)
 	{
-		int num = (int)eLanguageID;
+		int nLanguageColumn = (int)eLanguageID;
 		try
 		{
 			for (int i = 0; i < this.m_vTextureText.Count; i++)
 			{
-				this._TextureText[i].UnloadTexture(num);
+				this._TextureText[i].UnloadTexture(nLanguageColumn);
 			}
 		}
 		catch (Exception)
