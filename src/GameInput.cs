@@ -68,14 +68,14 @@ public class GameInput : MonoBehaviour
 			{
 				// An unrecorded finger gives a press time of 0, so a late release never counts as
 				// a click.
-				bool __TMP_IsClick = Time.time - GetTouchPressedTime (GetTouchID (i)) <= TIME_CLICK;
+				bool bClicked = Time.time - GetTouchPressedTime (GetTouchID (i)) <= TIME_CLICK;
 				
 			    // Releases reach the dialog manager and the listeners alike; nothing is consumed
 			    // here.
 			    if (_DialogManager)
-					_DialogManager.EvMouseButtonUp (GetTouchID (i), GetTouchPositionByIndex (i), __TMP_IsClick);
+					_DialogManager.EvMouseButtonUp (GetTouchID (i), GetTouchPositionByIndex (i), bClicked);
 				
-				if (EventTouchClicked != null && __TMP_IsClick)
+				if (EventTouchClicked != null && bClicked)
 					EventTouchClicked (GetTouchID (i));
 				if (EventTouchUp != null)
 					EventTouchUp (GetTouchID (i));
@@ -327,8 +327,7 @@ public class GameInput : MonoBehaviour
 	/// </summary>
 	public static Quaternion CalibrateAccelerometer ()
 	{
-	    Quaternion __TMP_Quaternion = Quaternion.FromToRotation (new Vector3 (0, 0, -1), Input.acceleration);
-	    return Quaternion.Inverse (__TMP_Quaternion);
+	    return Quaternion.Inverse (Quaternion.FromToRotation (new Vector3 (0, 0, -1), Input.acceleration));
 	}
 	 
 	public static Vector3 FixAcceleration (Vector3 acceleration, Quaternion calibrationQuaternion)
