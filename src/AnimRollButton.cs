@@ -39,12 +39,12 @@ public class AnimRollButton : MonoBehaviour
 		
 		if (m_nNumRolls < _NumRolls)
 		{
-			m_COTransform.localPosition = m_vInitLocalPos + _RollDir * (float)(m_nNumRolls) * m_fRollDist + _RollDir * (m_fTimer / _TimeOneRoll) * m_fRollDist;
+			m_COTransform.localPosition = m_vInitLocalPos + _RollDir * m_nNumRolls * m_fRollDist + _RollDir * (m_fTimer / _TimeOneRoll) * m_fRollDist;
 			m_COTransform.localRotation = m_InitLocalRot * Quaternion.AngleAxis(360.0f * (m_fTimer / _TimeOneRoll), m_vRotateDir);
 		}
 		else
 		{
-			m_COTransform.localPosition = m_vInitLocalPos + _RollDir * (float)(_NumRolls) * m_fRollDist;
+			m_COTransform.localPosition = m_vInitLocalPos + _RollDir * _NumRolls * m_fRollDist;
 			m_COTransform.localRotation = m_InitLocalRot;
 			
 			enabled = false;

@@ -143,7 +143,7 @@ public class FadeScreen : MonoBehaviour
 	void EvMonsterLoaded(int nCurrentIndex, int nNumTotalMonsters, Item coMonster)
 	{
 		m_nNumItemsLoaded++;
-		_PercentLoaded.text = Mathf.RoundToInt(((float)(m_nNumItemsLoaded)  / (float)(m_nNumTotalItemsToLoad)) * 100.0f)+"%";
+		_PercentLoaded.text = Mathf.RoundToInt(((float)(m_nNumItemsLoaded)  / m_nNumTotalItemsToLoad) * 100.0f)+"%";
 		
 		if (m_nNumItemsLoaded == m_nNumTotalItemsToLoad)
 		{
@@ -154,7 +154,7 @@ public class FadeScreen : MonoBehaviour
 	void EvCrystalSfxLoaded(int nCurrent, int nTotoal)
 	{
 		m_nNumItemsLoaded++;
-		_PercentLoaded.text = Mathf.RoundToInt(((float)(m_nNumItemsLoaded)  / (float)(m_nNumTotalItemsToLoad)) * 100.0f)+"%";
+		_PercentLoaded.text = Mathf.RoundToInt(((float)(m_nNumItemsLoaded)  / m_nNumTotalItemsToLoad) * 100.0f)+"%";
 		
 		if (m_nNumItemsLoaded == m_nNumTotalItemsToLoad)
 		{

@@ -29,8 +29,8 @@ public class FromTitileScreen : MonoBehaviour
 			m_fTimerWhite = TimeFadeOut;
 			
 			// Square inset of screen width, centered vertically; e.g. 480x800 gives y = 160.
-			_GUITextureImage.pixelInset = new Rect( 0, (float)((Screen.height - Screen.width) / 2), Screen.width, Screen.width);
-			_GUITextureBgrnd.pixelInset = new Rect( 0, (float)((Screen.height - Screen.width) / 2), Screen.width, Screen.width);
+			_GUITextureImage.pixelInset = new Rect( 0, (Screen.height - Screen.width) / 2, Screen.width, Screen.width);
+			_GUITextureBgrnd.pixelInset = new Rect( 0, (Screen.height - Screen.width) / 2, Screen.width, Screen.width);
 			m_vColor = _GUITextureImage.color;
 			_GUITextureImage.color = m_vColor;
 			_GUITextureBgrnd.color = m_vColor;

@@ -36,7 +36,7 @@ public class TitileScreen : MonoBehaviour
 		PlayerPrefs.SetString("LoadingStageName", string.Empty );
 		
 		_GUITexture.texture = TitleImages[m_nActiveImg];
-		_GUITexture.pixelInset = new Rect( 0, (float)((Screen.height - Screen.width) / 2), Screen.width, Screen.width);
+		_GUITexture.pixelInset = new Rect( 0, (Screen.height - Screen.width) / 2, Screen.width, Screen.width);
 		
 		
 		m_vColor = _GUITexture.color;
