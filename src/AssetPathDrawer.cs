@@ -44,8 +44,7 @@ public class AssetPathDrawer : PropertyDrawer
                 if (objAsset.GetType() == ((AssetPathAttribute)attribute).m_SelectedType)
                 {
                     prefabFilePaths.Add(filePath);
-                    string fileName = Path.GetFileNameWithoutExtension(filePath);
-                    prefabFileNames.Add(fileName);
+                    prefabFileNames.Add(Path.GetFileNameWithoutExtension(filePath));
                 }
             }
         }

@@ -177,9 +177,7 @@ public class IDNews : MonoBehaviour
 		}
 		else
 		{	
-			Texture2D tex2D = www.texture;
-			
-			_Board.material.SetTexture("_MainTex", tex2D);
+			_Board.material.SetTexture("_MainTex", www.texture);
 			
 			m_bTextureDownloaded = true;
 			

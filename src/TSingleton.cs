@@ -48,8 +48,7 @@ public class TSingleton<T> : MonoBehaviour where T: class
 	// MISSING.
 	private static void InstantiateMissingSingleton(System.Type myType)
 	{
-		GameObject obj = new GameObject();
-		obj.AddComponent(typeof(T));
+		new GameObject().AddComponent(typeof(T));
 	}
 	
 	public static bool IsSingletonCreated { get { return ms_Singleton == null ? false : true; } }
