@@ -62,13 +62,13 @@ public class DialogConfirm : TDialog
     }
     
     //---------------------------------------------------------
-    public void InitText(GameObject strText)
+    public void InitText(GameObject coText)
     {
         // Exactly one message is shown; the argument must be one of the three text objects.
         _TextDeleteSong.SetActive(false);
         _TextQuitGame.SetActive(false);
         _TextQuitStage.SetActive(false);
-        strText.SetActive(true);
+        coText.SetActive(true);
     }
 
     //---------------------------------------------------------
