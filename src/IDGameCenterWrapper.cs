@@ -460,10 +460,10 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     {
         try
         {
-            string @string = PlayerPrefsWrapper.GetString("CashedGCAppFriends", string.Empty);
-            if (!string.IsNullOrEmpty(@string))
+            string strJson = PlayerPrefsWrapper.GetString("CashedGCAppFriends", string.Empty);
+            if (!string.IsNullOrEmpty(strJson))
             {
-                this.m_vCachedAppFriends = Json.decode<Dictionary<string, IDGameCenterUserData>>(@string, null);
+                this.m_vCachedAppFriends = Json.decode<Dictionary<string, IDGameCenterUserData>>(strJson, null);
             }
         }
         catch (Exception ex)
@@ -580,16 +580,16 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
         if (count > 0)
         {
             PlayerPrefsWrapper.SetIntSecure("NumCashedLeaderboard", count);
-            int num = 0;
-            using (Dictionary<string, long>.Enumerator enumerator = this.m_vCashedLeaderboards.GetEnumerator())
+            int nIndex = 0;
+            using (Dictionary<string, long>.Enumerator kLoop = this.m_vCashedLeaderboards.GetEnumerator())
             {
-                KeyValuePair<string, long> keyValuePair;
-                while (enumerator.MoveNext())
+                KeyValuePair<string, long> kPair;
+                while (kLoop.MoveNext())
                 {
-                    keyValuePair = enumerator.Current;
-                    PlayerPrefsWrapper.SetStringSecure("Leaderboard_id" + num, keyValuePair.Key);
-                    PlayerPrefsWrapper.SetIntSecure("Leaderboard_val" + num, (int)keyValuePair.Value);
-                    num++;
+                    kPair = kLoop.Current;
+                    PlayerPrefsWrapper.SetStringSecure("Leaderboard_id" + nIndex, kPair.Key);
+                    PlayerPrefsWrapper.SetIntSecure("Leaderboard_val" + nIndex, (int)kPair.Value);
+                    nIndex++;
                 }
                 return;
             }
@@ -603,14 +603,14 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     /// </summary>
     protected void LoadCachedScores()
     {
-        int intSecure = PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard", 0);
-        string text = string.Empty;
-        for (int i = 0; i < intSecure; i++)
+        int nNumCashed = PlayerPrefsWrapper.GetIntSecure("NumCashedLeaderboard", 0);
+        string strLeaderboardID = string.Empty;
+        for (int i = 0; i < nNumCashed; i++)
         {
-            text = PlayerPrefsWrapper.GetStringSecure("Leaderboard_id" + i, string.Empty);
-            if (text != string.Empty)
+            strLeaderboardID = PlayerPrefsWrapper.GetStringSecure("Leaderboard_id" + i, string.Empty);
+            if (strLeaderboardID != string.Empty)
             {
-                this.CacheScore((long)PlayerPrefsWrapper.GetIntSecure("Leaderboard_val" + i, 0), text);
+                this.CacheScore(PlayerPrefsWrapper.GetIntSecure("Leaderboard_val" + i, 0), strLeaderboardID);
             }
         }
         PlayerPrefsWrapper.SetIntSecure("NumCashedLeaderboard", 0);
@@ -681,15 +681,15 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     /// </summary>
     protected void SaveCashedAchievements()
     {
-        string text = Json.encode(this.m_vCashedAchievements);
-        if (!string.IsNullOrEmpty(text))
+        string strJson = Json.encode(this.m_vCashedAchievements);
+        if (!string.IsNullOrEmpty(strJson))
         {
-            PlayerPrefsWrapper.SetStringSecure("CachedAchievements", text);
+            PlayerPrefsWrapper.SetStringSecure("CachedAchievements", strJson);
         }
-        text = Json.encode(this.m_vCompletedAchievements);
-        if (!string.IsNullOrEmpty(text))
+        strJson = Json.encode(this.m_vCompletedAchievements);
+        if (!string.IsNullOrEmpty(strJson))
         {
-            PlayerPrefsWrapper.SetStringSecure("CompletedAchievements", text);
+            PlayerPrefsWrapper.SetStringSecure("CompletedAchievements", strJson);
         }
     }
 
@@ -698,22 +698,22 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     /// </summary>
     protected void LoadCachedAchievements()
     {
-        string stringSecure = PlayerPrefsWrapper.GetStringSecure("CachedAchievements", string.Empty);
-        if (!string.IsNullOrEmpty(stringSecure))
+        string strJson = PlayerPrefsWrapper.GetStringSecure("CachedAchievements", string.Empty);
+        if (!string.IsNullOrEmpty(strJson))
         {
-            Dictionary<string, float> dictionary = Json.decode<Dictionary<string, float>>(stringSecure, null);
-            if (dictionary != null)
+            Dictionary<string, float> vCachedAchievements = Json.decode<Dictionary<string, float>>(strJson, null);
+            if (vCachedAchievements != null)
             {
-                this.m_vCashedAchievements = dictionary;
+                this.m_vCashedAchievements = vCachedAchievements;
             }
         }
-        stringSecure = PlayerPrefsWrapper.GetStringSecure("CompletedAchievements", string.Empty);
-        if (!string.IsNullOrEmpty(stringSecure))
+        strJson = PlayerPrefsWrapper.GetStringSecure("CompletedAchievements", string.Empty);
+        if (!string.IsNullOrEmpty(strJson))
         {
-            Dictionary<string, float> dictionary2 = Json.decode<Dictionary<string, float>>(stringSecure, null);
-            if (dictionary2 != null)
+            Dictionary<string, float> vCompletedAchievements = Json.decode<Dictionary<string, float>>(strJson, null);
+            if (vCompletedAchievements != null)
             {
-                this.m_vCompletedAchievements = dictionary2;
+                this.m_vCompletedAchievements = vCompletedAchievements;
             }
         }
     }
@@ -804,13 +804,13 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     public void PrintFriends()
     {
         MonoBehaviour.print("Print GC Friends -> Count = " + this.m_vFriends.Count);
-        using (Dictionary<string, IDGameCenterUserData>.Enumerator enumerator = this.m_vFriends.GetEnumerator())
+        using (Dictionary<string, IDGameCenterUserData>.Enumerator kLoop = this.m_vFriends.GetEnumerator())
         {
-            KeyValuePair<string, IDGameCenterUserData> keyValuePair;
-            while (enumerator.MoveNext())
+            KeyValuePair<string, IDGameCenterUserData> kPair;
+            while (kLoop.MoveNext())
             {
-                keyValuePair = enumerator.Current;
-                MonoBehaviour.print("GC Friend -> id: " + keyValuePair.Value._Id + " Alias: " + keyValuePair.Value._Alias);
+                kPair = kLoop.Current;
+                MonoBehaviour.print("GC Friend -> id: " + kPair.Value._Id + " Alias: " + kPair.Value._Alias);
             }
         }
     }
@@ -818,13 +818,13 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     public void PrintAppFriends()
     {
         MonoBehaviour.print("Print App GC Friends -> Count = " + this.m_vAppFriends.Count);
-        using (Dictionary<string, IDGameCenterUserData>.Enumerator enumerator = this.m_vAppFriends.GetEnumerator())
+        using (Dictionary<string, IDGameCenterUserData>.Enumerator kLoop = this.m_vAppFriends.GetEnumerator())
         {
-            KeyValuePair<string, IDGameCenterUserData> keyValuePair;
-            while (enumerator.MoveNext())
+            KeyValuePair<string, IDGameCenterUserData> kPair;
+            while (kLoop.MoveNext())
             {
-                keyValuePair = enumerator.Current;
-                MonoBehaviour.print("App GC Friend -> id: " + keyValuePair.Value._Id + " Alias: " + keyValuePair.Value._Alias);
+                kPair = kLoop.Current;
+                MonoBehaviour.print("App GC Friend -> id: " + kPair.Value._Id + " Alias: " + kPair.Value._Alias);
             }
         }
     }
@@ -863,13 +863,13 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     [System.Diagnostics.Conditional("DEBUG_GC")]
     public static void Log(Dictionary<string, IDGameCenterUserData> vList)
     {
-        using (Dictionary<string, IDGameCenterUserData>.Enumerator enumerator = vList.GetEnumerator())
+        using (Dictionary<string, IDGameCenterUserData>.Enumerator kLoop = vList.GetEnumerator())
         {
-            KeyValuePair<string, IDGameCenterUserData> keyValuePair;
-            while (enumerator.MoveNext())
+            KeyValuePair<string, IDGameCenterUserData> kPair;
+            while (kLoop.MoveNext())
             {
-                keyValuePair = enumerator.Current;
-                Debug.Log("key = " + keyValuePair.Key + " -> id = " + keyValuePair.Value._Id + " -> alias = " + keyValuePair.Value._Alias);
+                kPair = kLoop.Current;
+                Debug.Log("key = " + kPair.Key + " -> id = " + kPair.Value._Id + " -> alias = " + kPair.Value._Alias);
             }
         }
     }
