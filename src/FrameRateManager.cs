@@ -22,7 +22,7 @@ public class FrameRateManager : MonoBehaviour
 		float timeNow = Time.realtimeSinceStartup;
 		if (timeNow > lastInterval + updateInterval)
 		{
-			fps = frames / (float)(timeNow - lastInterval);
+			fps = frames / (timeNow - lastInterval);
 			frames = 0;
 			lastInterval = timeNow;
 		}

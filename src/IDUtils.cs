@@ -36,7 +36,7 @@ public static class IDUtils
 			// ReadPixels copies from RenderTexture.active, so this must come after Render and
 			// before active is cleared. Apply is not called, so the pixels are on the CPU side
 			// only.
-			temporaryTexture.ReadPixels ( new Rect ( 0f, 0f, (float)temporary.width, (float)temporary.height ), 0, 0 );
+			temporaryTexture.ReadPixels ( new Rect ( 0f, 0f, temporary.width, temporary.height ), 0, 0 );
 
 			coCamera.targetTexture = null;
 			RenderTexture.active = null;
