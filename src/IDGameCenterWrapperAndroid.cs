@@ -650,20 +650,20 @@ public class IDGameCenterWrapperAndroid : IDGameCenterWrapper {
 	
 	protected void EvRetrieveAliasesCompleted(bool bSuccess, string jSon) {
 		if(bSuccess) {
-			Dictionary<string, object> obj = null;
+			Dictionary<string, object> vAliases = null;
 			try {
-				obj = Json.decode<Dictionary<string, object>>(jSon);
+				vAliases = Json.decode<Dictionary<string, object>>(jSon);
 			} catch(System.Exception exc) {
 				EvRetrieveUsersAliasesFailed("EvRetrieveAliasesCompleted -> " + exc.Message);
 				return;
 			}
-			if(obj == null) {
+			if(vAliases == null) {
 				EvRetrieveUsersAliasesFailed("EvRetrieveAliasesCompleted = null");
 				return;
 			}
 			string val = string.Empty;
 			string key = string.Empty;
-			Dictionary<string, object>.Enumerator enumer = obj.GetEnumerator();
+			Dictionary<string, object>.Enumerator enumer = vAliases.GetEnumerator();
 			Dictionary<string, string> vUsers = new Dictionary<string, string>();
 			while(enumer.MoveNext()) {
 				val = enumer.Current.Value as string;
