@@ -786,7 +786,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
         {
             if (bShowAlert)
             {
-                IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "No internet connection!", new string[1] { "OK" });
+                IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "No internet connection!", new string[] { "OK" });
             }
             return false;
         }
@@ -794,7 +794,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
         {
             if (bShowAlert)
             {
-                IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "Please login to Game Center!", new string[1] { "OK" });
+                IDEtceteraWrapper.ShowAlertWithTitleMessageAndButtons("Error!", "Please login to Game Center!", new string[] { "OK" });
             }
             return false;
         }
@@ -848,15 +848,7 @@ public class IDGameCenterWrapper : TSingleton<IDGameCenterWrapper>
     {
         for (int i = 0; i < vList.Count; i++)
         {
-            Debug.Log(string.Concat(new object[]
-            {
-                "[",
-                i,
-                "] -> id = ",
-                vList[i]._Id,
-                " -> alias = ",
-                vList[i]._Alias
-            }));
+            Debug.Log("[" + i + "] -> id = " + vList[i]._Id + " -> alias = " + vList[i]._Alias);
         }
     }
 
