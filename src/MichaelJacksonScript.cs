@@ -59,31 +59,31 @@ public class MichaelJacksonScript : MonoBehaviour
 			this.m_fCurrentTime -= 1f;
 		}
 		this._Body.localPosition = Vector3.up * this._BodyBounceY.Evaluate(this.m_fCurrentTime);
-		Vector3 localPosition = this._LeftFoot.localPosition;
-		Vector3 localPosition2 = this._RightFoot.localPosition;
-		Vector3 localEulerAngles = this._LeftFoot.localEulerAngles;
-		Vector3 localEulerAngles2 = this._RightFoot.localEulerAngles;
+		Vector3 vLeftFootPos = this._LeftFoot.localPosition;
+		Vector3 vRightFootPos = this._RightFoot.localPosition;
+		Vector3 vLeftFootAngles = this._LeftFoot.localEulerAngles;
+		Vector3 vRightFootAngles = this._RightFoot.localEulerAngles;
 		// FRONT has no case, so feet keep the pose set by FaceFront.
 		switch (this.m_EFacing)
 		{
 		case MichaelJacksonScript.FacingSides.LEFT:
-			localPosition.x = this._LeftPositionX.Evaluate(this.m_fCurrentTime);
-			localPosition2.x = this._RightPositionX.Evaluate(this.m_fCurrentTime);
-			localEulerAngles.z = this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
-			localEulerAngles2.z = this._RightRotationZ.Evaluate(this.m_fCurrentTime);
+			vLeftFootPos.x = this._LeftPositionX.Evaluate(this.m_fCurrentTime);
+			vRightFootPos.x = this._RightPositionX.Evaluate(this.m_fCurrentTime);
+			vLeftFootAngles.z = this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
+			vRightFootAngles.z = this._RightRotationZ.Evaluate(this.m_fCurrentTime);
 			break;
 		case MichaelJacksonScript.FacingSides.RIGHT:
-			localPosition.x = -this._LeftPositionX.Evaluate(this.m_fCurrentTime);
-			localPosition2.x = -this._RightPositionX.Evaluate(this.m_fCurrentTime);
+			vLeftFootPos.x = -this._LeftPositionX.Evaluate(this.m_fCurrentTime);
+			vRightFootPos.x = -this._RightPositionX.Evaluate(this.m_fCurrentTime);
 			// Right-facing reuses the left curves mirrored in x, so the rotation turns the other way.
-			localEulerAngles.z = -this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
-			localEulerAngles2.z = -this._RightRotationZ.Evaluate(this.m_fCurrentTime);
+			vLeftFootAngles.z = -this._LeftRotationZ.Evaluate(this.m_fCurrentTime);
+			vRightFootAngles.z = -this._RightRotationZ.Evaluate(this.m_fCurrentTime);
 			break;
 		}
-		this._LeftFoot.localPosition = localPosition;
-		this._RightFoot.localPosition = localPosition2;
-		this._LeftFoot.localEulerAngles = localEulerAngles;
-		this._RightFoot.localEulerAngles = localEulerAngles2;
+		this._LeftFoot.localPosition = vLeftFootPos;
+		this._RightFoot.localPosition = vRightFootPos;
+		this._LeftFoot.localEulerAngles = vLeftFootAngles;
+		this._RightFoot.localEulerAngles = vRightFootAngles;
 		// Keyboard shortcuts for testing the facing directions.
 		if (Input.GetKeyUp(KeyCode.L))
 		{
@@ -102,54 +102,54 @@ public class MichaelJacksonScript : MonoBehaviour
 	[ContextMenu("Right")]
 	public void FaceRight()
 	{
-		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
-		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
-		component._UVs = this._FootRectRight;
-		component.GenerateQuad();
-		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
-		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
-		component2._UVs = this._FootRectRight;
+		IDT_MeshQuad coLeftFoot = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		coLeftFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		coLeftFoot._UVs = this._FootRectRight;
+		coLeftFoot.GenerateQuad();
+		IDT_MeshQuad coRightFoot = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		coRightFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		coRightFoot._UVs = this._FootRectRight;
 		// The back foot is tinted to read as further away; FaceFront restores white.
-		component2._VertexColor = this._BackFootColor;
-		component2.GenerateQuad();
-		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
-		component3._UVs = this._FaceRectRight;
-		component3.GenerateQuad();
+		coRightFoot._VertexColor = this._BackFootColor;
+		coRightFoot.GenerateQuad();
+		IDT_MeshQuad coBody = this._Body.GetComponent<IDT_MeshQuad>();
+		coBody._UVs = this._FaceRectRight;
+		coBody.GenerateQuad();
 		this.m_EFacing = MichaelJacksonScript.FacingSides.RIGHT;
 	}
 
 	[ContextMenu("Left")]
 	public void FaceLeft()
 	{
-		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
-		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
-		component._UVs = this._FootRectLeft;
-		component.GenerateQuad();
-		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
-		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
-		component2._UVs = this._FootRectLeft;
-		component2._VertexColor = this._BackFootColor;
-		component2.GenerateQuad();
-		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
-		component3._UVs = this._FaceRectLeft;
-		component3.GenerateQuad();
+		IDT_MeshQuad coLeftFoot = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		coLeftFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		coLeftFoot._UVs = this._FootRectLeft;
+		coLeftFoot.GenerateQuad();
+		IDT_MeshQuad coRightFoot = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		coRightFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		coRightFoot._UVs = this._FootRectLeft;
+		coRightFoot._VertexColor = this._BackFootColor;
+		coRightFoot.GenerateQuad();
+		IDT_MeshQuad coBody = this._Body.GetComponent<IDT_MeshQuad>();
+		coBody._UVs = this._FaceRectLeft;
+		coBody.GenerateQuad();
 		this.m_EFacing = MichaelJacksonScript.FacingSides.LEFT;
 	}
 
 	public void FaceFront()
 	{
-		IDT_MeshQuad component = this._LeftFoot.GetComponent<IDT_MeshQuad>();
-		component._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
-		component._UVs = this._FootRectLeft;
-		component.GenerateQuad();
-		IDT_MeshQuad component2 = this._RightFoot.GetComponent<IDT_MeshQuad>();
-		component2._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
-		component2._UVs = this._FootRectRight;
-		component2._VertexColor = Color.white;
-		component2.GenerateQuad();
-		IDT_MeshQuad component3 = this._Body.GetComponent<IDT_MeshQuad>();
-		component3._UVs = this._FaceRectFront;
-		component3.GenerateQuad();
+		IDT_MeshQuad coLeftFoot = this._LeftFoot.GetComponent<IDT_MeshQuad>();
+		coLeftFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_LEFT;
+		coLeftFoot._UVs = this._FootRectLeft;
+		coLeftFoot.GenerateQuad();
+		IDT_MeshQuad coRightFoot = this._RightFoot.GetComponent<IDT_MeshQuad>();
+		coRightFoot._Anchor = IDT_Enums.EMeshAnchor.BOTTOM_RIGHT;
+		coRightFoot._UVs = this._FootRectRight;
+		coRightFoot._VertexColor = Color.white;
+		coRightFoot.GenerateQuad();
+		IDT_MeshQuad coBody = this._Body.GetComponent<IDT_MeshQuad>();
+		coBody._UVs = this._FaceRectFront;
+		coBody.GenerateQuad();
 		// Only x is reset, keeping each foot's y and z; rotation is cleared because the Update
 		// animation does not run for FRONT.
 		this._RightFoot.localPosition = Vector3.right * this._FrontFeetOffset + Vector3.up * this._RightFoot.localPosition.y + Vector3.forward * this._RightFoot.localPosition.z;
