@@ -47,28 +47,27 @@ public class ManagerSortScale : MonoBehaviour
 
 	public Vector3 GetVecPosZ(Vector3 vPos1)
 	{
-		Vector3 normalized = (this.m_vPosCame - vPos1).normalized;
-		float num = (this._TopPosY - vPos1.y) / this.m_fDeltaY * this._MaxOffsetZ + this._InitOffsetZ - vPos1.z;
+		Vector3 vToCamera = (this.m_vPosCame - vPos1).normalized;
+		float fDeltaZ = (this._TopPosY - vPos1.y) / this.m_fDeltaY * this._MaxOffsetZ + this._InitOffsetZ - vPos1.z;
 		// Moves the point along the ray to the camera until its z change matches the depth; the
 		// dot product is zero when the ray is parallel to the xy plane.
-		return vPos1 + normalized * (Mathf.Abs(num) / Vector3.Dot(Vector3.back, normalized));
+		return vPos1 + vToCamera * (Mathf.Abs(fDeltaZ) / Vector3.Dot(Vector3.back, vToCamera));
 	}
 
 	public Vector3 GetVecPosOnSlot(Vector3 vSlotPos)
 	{
-		Vector3 normalized = (this.m_vPosCame - vSlotPos).normalized;
+		Vector3 vToCamera = (this.m_vPosCame - vSlotPos).normalized;
 		// Places the point on the camera ray at a distance equal to the camera-to-depth z gap, not
 		// exactly at that z.
-		vSlotPos = this.m_vPosCame - normalized * Mathf.Abs(this.m_vPosCame.z - this.GetPosZ(vSlotPos));
+		vSlotPos = this.m_vPosCame - vToCamera * Mathf.Abs(this.m_vPosCame.z - this.GetPosZ(vSlotPos));
 		return vSlotPos;
 	}
 
 	public Vector3 GetVecPosZ2(Vector3 vPos1)
 	{
-		Vector3 normalized = (vPos1 - this.m_vPosCame).normalized;
-		float z = this.m_vPosCame.z;
+		Vector3 vFromCamera = (vPos1 - this.m_vPosCame).normalized;
 		// Intersects the camera ray with the plane z = 0.
-		return this.m_vPosCame + normalized * (Mathf.Abs(z) / Vector3.Dot(Vector3.forward, normalized));
+		return this.m_vPosCame + vFromCamera * (Mathf.Abs(this.m_vPosCame.z) / Vector3.Dot(Vector3.forward, vFromCamera));
 	}
 
 	/// <summary>
