@@ -128,12 +128,12 @@ public class LowHiPasFilter : MonoBehaviour
 	{
 		if (this.m_bDragEnabled && this.m_nDragID == nID)
 		{
-			Vector3 position = GameInput.GetPosition(nID);
+			Vector3 vTouchPos = GameInput.GetPosition(nID);
 			// Drag distance is measured in world units so the slider follows the finger regardless
 			// of screen resolution.
-			Vector3 vector = Camera.main.ScreenToWorldPoint(position) - Camera.main.ScreenToWorldPoint(this.m_vBtnSliderPrevPos);
-			this.m_fDestDelta = Mathf.Clamp(this.m_fDestDelta + vector.x, this._MinDeltaX, this._MaxDeltaX);
-			this.m_vBtnSliderPrevPos = position;
+			Vector3 vDragDelta = Camera.main.ScreenToWorldPoint(vTouchPos) - Camera.main.ScreenToWorldPoint(this.m_vBtnSliderPrevPos);
+			this.m_fDestDelta = Mathf.Clamp(this.m_fDestDelta + vDragDelta.x, this._MinDeltaX, this._MaxDeltaX);
+			this.m_vBtnSliderPrevPos = vTouchPos;
 		}
 	}
 
