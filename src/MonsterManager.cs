@@ -94,11 +94,11 @@ public class MonsterManager : MonoBehaviour
         get
         {
             int result = 0;
-            var enumerator = m_vMonsters.GetEnumerator();
+            var vMonstersEnum = m_vMonsters.GetEnumerator();
 
-            while (enumerator.MoveNext())
+            while (vMonstersEnum.MoveNext())
             {
-                if (enumerator.Current.Value.IsOnStage)
+                if (vMonstersEnum.Current.Value.IsOnStage)
                 {
                     result += 1;
                 }
@@ -198,14 +198,14 @@ public class MonsterManager : MonoBehaviour
         // PLAYING.
         if (m_eState == EState.PLAYING)
         {
-            RaycastHit RaycastHit = new RaycastHit();
+            RaycastHit coHit = new RaycastHit();
 
             // The mask 512 is layer 9 only; every hit on that layer is assumed to carry an Item
             // component.
-            if (Physics.Raycast(Camera.main.ScreenPointToRay(GameInput.GetPosition(nTouchID)), out RaycastHit, 
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(GameInput.GetPosition(nTouchID)), out coHit, 
                                 float.PositiveInfinity, 512))
             {
-                RaycastHit.transform.GetComponent<Item>().SetGrabed(true, nTouchID);
+                coHit.transform.GetComponent<Item>().SetGrabed(true, nTouchID);
 
                 if (_SfxMonterGrabbed && !_SfxMonterGrabbed.isPlaying)
                 {
