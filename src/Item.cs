@@ -450,12 +450,12 @@ public class Item : MonoBehaviour
 
     void UpdatePlayingRec()
     {
-        float m_fTime = Time.time - m_fFirstTimeRec;
+        float fPlayTime = Time.time - m_fFirstTimeRec;
         // Advances past every frame whose time has already passed, so a long frame skips several
         // key frames at once instead of lagging. The + 1 bound keeps the index off the last frame,
         // so the next frame always exists for the lerp.
         while (m_nCurrentKeyFrame + 1 < m_RecSong.m_vRecData.Count &&
-            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime <= m_fTime)
+            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime <= fPlayTime)
         {
             m_nCurrentKeyFrame++;
         }
@@ -466,7 +466,7 @@ public class Item : MonoBehaviour
         {
             // At time 0 the object already sits at frame 0, placed there when playback started, so
             // no lerp is needed.
-            if (m_fTime > 0)
+            if (fPlayTime > 0)
             {
 
                 // The lerp factor is the elapsed share of the current segment. With frames at 0.2
@@ -474,7 +474,7 @@ public class Item : MonoBehaviour
                 // divisor is zero.
                 m_vPosition = Vector3.Lerp(m_RecSong.m_vRecData[m_nCurrentKeyFrame].GetPosition(),
                                            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].GetPosition(),
-                                           (m_fTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime) /
+                                           (fPlayTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime) /
                                            (m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime));
                 m_COTransform.position = m_vPosition;
             }
