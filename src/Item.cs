@@ -1041,14 +1041,14 @@ public class Item : MonoBehaviour
         Dictionary<string, object> dict = Json.jsonDecode(data) as Dictionary<string, object>;
         // Expects the shape made by jsonEncode of a RecSong, a list under m_vRecData with four
         // numbers in each entry.
-        List<object> list = dict["m_vRecData"] as List<object>;
-        for (int i = 0; i < list.Count; i++)
+        List<object> vKeyFrames = dict["m_vRecData"] as List<object>;
+        for (int i = 0; i < vKeyFrames.Count; i++)
         {
-            Dictionary<string, object> key = list[i] as Dictionary<string, object>;
-            value.m_vRecData.Add(new RecKeyFrame(Convert.ToSingle(key["m_fPosX"]),
-                                     Convert.ToSingle(key["m_fPosY"]),
-                                     Convert.ToSingle(key["m_fPosZ"]),
-                                     Convert.ToSingle(key["m_fTime"])));
+            Dictionary<string, object> vKeyFrame = vKeyFrames[i] as Dictionary<string, object>;
+            value.m_vRecData.Add(new RecKeyFrame(Convert.ToSingle(vKeyFrame["m_fPosX"]),
+                                     Convert.ToSingle(vKeyFrame["m_fPosY"]),
+                                     Convert.ToSingle(vKeyFrame["m_fPosZ"]),
+                                     Convert.ToSingle(vKeyFrame["m_fTime"])));
         }
 
         return value;
