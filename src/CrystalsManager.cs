@@ -278,7 +278,7 @@ public class CrystalsManager : MonoBehaviour
 				AudioSource coSource = _Crystals[nIndex].PlaySfx(Synchro.singleton.Master.timeSamples, m_COTransform, bPlayAnimHit, this);
 				if (coSource != null)
 				{
-					coSource.volume = _AnimVolume.Evaluate((float)m_nNumMonstersOnStage / (float)m_nTotalNumSlots);
+					coSource.volume = _AnimVolume.Evaluate((float)m_nNumMonstersOnStage / m_nTotalNumSlots);
 					m_vPlayingAudio.Add(coSource);
 					m_nLastCrystalIndexPressed = nIndex;
 				}

@@ -45,7 +45,7 @@ public class ParticleEmitterAssistant : MonoBehaviour
 		{
 			// The fraction runs from 0 up to but not including 1, so the current position is
 			// covered next frame.
-			_Emitter.transform.position = Vector3.Lerp (_LastPosition, _CurrentPosition, (float) i / (float) __TMP_NumEmits);
+			_Emitter.transform.position = Vector3.Lerp (_LastPosition, _CurrentPosition, (float) i / __TMP_NumEmits);
 			_Emitter.Emit (Random.Range ((int) _Emitter.minEmission, (int) _Emitter.maxEmission));
 		}
 		
