@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Public calls with no caller in the game (issue 12), each followed from its call to its result.
+// Public calls with no caller in the game, each followed from its call to its result.
 public class CallsTests : GameTest
 {
 	private static LocalizationManager Loc(string _Culture)
