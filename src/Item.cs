@@ -450,12 +450,12 @@ public class Item : MonoBehaviour
 
     void UpdatePlayingRec()
     {
-        float m_fTime = Time.time - m_fFirstTimeRec;
+        float fPlayTime = Time.time - m_fFirstTimeRec;
         // Advances past every frame whose time has already passed, so a long frame skips several
         // key frames at once instead of lagging. The + 1 bound keeps the index off the last frame,
         // so the next frame always exists for the lerp.
         while (m_nCurrentKeyFrame + 1 < m_RecSong.m_vRecData.Count &&
-            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime <= m_fTime)
+            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime <= fPlayTime)
         {
             m_nCurrentKeyFrame++;
         }
@@ -466,7 +466,7 @@ public class Item : MonoBehaviour
         {
             // At time 0 the object already sits at frame 0, placed there when playback started, so
             // no lerp is needed.
-            if (m_fTime > 0)
+            if (fPlayTime > 0)
             {
 
                 // The lerp factor is the elapsed share of the current segment. With frames at 0.2
@@ -474,7 +474,7 @@ public class Item : MonoBehaviour
                 // divisor is zero.
                 m_vPosition = Vector3.Lerp(m_RecSong.m_vRecData[m_nCurrentKeyFrame].GetPosition(),
                                            m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].GetPosition(),
-                                           (m_fTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime) /
+                                           (fPlayTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime) /
                                            (m_RecSong.m_vRecData[m_nCurrentKeyFrame + 1].m_fTime - m_RecSong.m_vRecData[m_nCurrentKeyFrame].m_fTime));
                 m_COTransform.position = m_vPosition;
             }
@@ -1041,14 +1041,14 @@ public class Item : MonoBehaviour
         Dictionary<string, object> dict = Json.jsonDecode(data) as Dictionary<string, object>;
         // Expects the shape made by jsonEncode of a RecSong, a list under m_vRecData with four
         // numbers in each entry.
-        List<object> list = dict["m_vRecData"] as List<object>;
-        for (int i = 0; i < list.Count; i++)
+        List<object> vKeyFrames = dict["m_vRecData"] as List<object>;
+        for (int i = 0; i < vKeyFrames.Count; i++)
         {
-            Dictionary<string, object> key = list[i] as Dictionary<string, object>;
-            value.m_vRecData.Add(new RecKeyFrame(Convert.ToSingle(key["m_fPosX"]),
-                                     Convert.ToSingle(key["m_fPosY"]),
-                                     Convert.ToSingle(key["m_fPosZ"]),
-                                     Convert.ToSingle(key["m_fTime"])));
+            Dictionary<string, object> vKeyFrame = vKeyFrames[i] as Dictionary<string, object>;
+            value.m_vRecData.Add(new RecKeyFrame(Convert.ToSingle(vKeyFrame["m_fPosX"]),
+                                     Convert.ToSingle(vKeyFrame["m_fPosY"]),
+                                     Convert.ToSingle(vKeyFrame["m_fPosZ"]),
+                                     Convert.ToSingle(vKeyFrame["m_fTime"])));
         }
 
         return value;
