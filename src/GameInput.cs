@@ -68,14 +68,14 @@ public class GameInput : MonoBehaviour
 			{
 				// An unrecorded finger gives a press time of 0, so a late release never counts as
 				// a click.
-				bool bClicked = Time.time - GetTouchPressedTime (GetTouchID (i)) <= TIME_CLICK;
+				bool __TMP_IsClick = Time.time - GetTouchPressedTime (GetTouchID (i)) <= TIME_CLICK;
 				
 			    // Releases reach the dialog manager and the listeners alike; nothing is consumed
 			    // here.
 			    if (_DialogManager)
-					_DialogManager.EvMouseButtonUp (GetTouchID (i), GetTouchPositionByIndex (i), bClicked);
+					_DialogManager.EvMouseButtonUp (GetTouchID (i), GetTouchPositionByIndex (i), __TMP_IsClick);
 				
-				if (EventTouchClicked != null && bClicked)
+				if (EventTouchClicked != null && __TMP_IsClick)
 					EventTouchClicked (GetTouchID (i));
 				if (EventTouchUp != null)
 					EventTouchUp (GetTouchID (i));
@@ -327,7 +327,8 @@ public class GameInput : MonoBehaviour
 	/// </summary>
 	public static Quaternion CalibrateAccelerometer ()
 	{
-	    return Quaternion.Inverse (Quaternion.FromToRotation (new Vector3 (0, 0, -1), Input.acceleration));
+	    Quaternion __TMP_Quaternion = Quaternion.FromToRotation (new Vector3 (0, 0, -1), Input.acceleration);
+	    return Quaternion.Inverse (__TMP_Quaternion);
 	}
 	 
 	public static Vector3 FixAcceleration (Vector3 acceleration, Quaternion calibrationQuaternion)
