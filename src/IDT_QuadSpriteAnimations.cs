@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A sprite-sheet animation that builds its UVs into a plain SimpleMesh instead of a Unity Mesh.
+/// A sprite-sheet animation that builds its UVs into a quad mesh.
 /// </summary>
 public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 {
@@ -9,7 +9,7 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 	public int sortingLayerID;
 	public int sortingOrder;
 
-	private SimpleMesh m_QuadMesh;
+	private Mesh m_QuadMesh;
 	private Vector2[] m_UV = new Vector2[4];
 	private int[] m_Triangles;
 	private Vector3[] m_Vertices;
@@ -43,7 +43,7 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 	void GenerateQuad() 
 	{
 		if( m_QuadMesh == null )
-			m_QuadMesh = new SimpleMesh();
+			m_QuadMesh = new Mesh();
 
 		m_Triangles = new int[]
 		{ 
@@ -74,7 +74,7 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 		m_QuadMesh.triangles = m_Triangles;		
 	}
 
-	public SimpleMesh GetMesh()
+	public Mesh GetMesh()
 	{
 		return m_QuadMesh;
 	}
@@ -91,15 +91,5 @@ public class IDT_QuadSpriteAnimations : IDT_SpriteAnimations
 		m_UV[1] = new Vector2(u, v + _ScaleY);
 		m_UV[2] =	new Vector2(u + _ScaleX, v + _ScaleY);	
 		m_UV[3] =	new Vector2(u + _ScaleX, v);
-	}
-
-	/// <summary>
-	/// A plain data holder with no GPU resource, so nothing needs to be destroyed.
-	/// </summary>
-	public class SimpleMesh
-	{
-		public Vector3[] vertices;
-		public Vector2[] uv;
-		public int[] triangles;
 	}
 }
